@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace QUABETO.ComLib
+{
+    public class ModelUtil
+    {
+        public static List<string> GetPropertiesNames(object item)
+        {
+            PropertyInfo[] propertyInfos = null;
+            propertyInfos = item.GetType().GetProperties();
+            List<string> lReturn = new List<string>();
+
+            foreach (var info in propertyInfos)
+            {
+                lReturn.Add(info.Name);
+            }
+            return lReturn;
+        }
+
+        public static string GetPropertiesName(object item, object val, string prefixProName = "")
+        {
+            PropertyInfo[] propertyInfos = null;
+            // get properties of specified type using GetProperties
+            propertyInfos = item.GetType().GetProperties();
+            foreach (PropertyInfo info in propertyInfos)
+            {
+                if (info.PropertyType.FullName.Equals(typeof(decimal).ToString()) || info.PropertyType.FullName.Equals(typeof(double).ToString())
+                    || info.PropertyType.FullName.Equals(typeof(float).ToString()) || info.PropertyType.FullName.Equals(typeof(int).ToString()))
+                {
+                    if ((NumberUtil.ToNumber(info.GetValue(item, null)?.ToString() ?? "") == NumberUtil.ToNumber(val?.ToString() ?? "")) && (string.IsNullOrEmpty(prefixProName) || info.Name.IndexOf(prefixProName) == 0))
+                    {
+                        return info.Name;
+                    }
+                }
+                else
+                {
+                    if (((info.GetValue(item, null)?.ToString() ?? "").ToString().Equals(val?.ToString() ?? "")) && (string.IsNullOrEmpty(prefixProName) || info.Name.IndexOf(prefixProName) == 0))
+                    {
+                        return info.Name;
+                    }
+                }
+            }
+            return "";
+        }
+
+        public static object GetValueAt(object item, string proName)
+        {
+            PropertyInfo[] propertyInfos = null;
+            // get properties of specified type using GetProperties
+            propertyInfos = item.GetType().GetProperties();
+            foreach (PropertyInfo info in propertyInfos)
+            {
+                if (info.Name.ToUpper().Equals(proName.ToUpper()))
+                {
+                    if (info.PropertyType.FullName.Equals(typeof(decimal).ToString()) || info.PropertyType.FullName.Equals(typeof(double).ToString())
+                    || info.PropertyType.FullName.Equals(typeof(float).ToString()) || info.PropertyType.FullName.Equals(typeof(int).ToString()))
+                    {
+                        return NumberUtil.ToNumber(info.GetValue(item, null)?.ToString() ?? "");
+                    }
+                    return info.GetValue(item, null);
+                }
+            }
+            return null;
+        }
+
+        public static object SetValueAt(object item, string proName, object val)
+        {
+            PropertyInfo[] propertyInfos = null;
+            // get properties of specified type using GetProperties
+            propertyInfos = item.GetType().GetProperties();
+            foreach (PropertyInfo info in propertyInfos)
+            {
+                if (info.Name.ToUpper().Equals(proName.ToUpper()))
+                {
+                    info.SetValue(item, val, null);
+                    return item;
+                }
+            }
+            return item;
+        }
+    }
+}

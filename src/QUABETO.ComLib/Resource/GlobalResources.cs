@@ -1,0 +1,52 @@
+using System;
+using System.Resources;
+using System.Text;
+
+namespace QUABETO.ComLib.Resource
+{
+    public class GlobalResources
+    {
+        public GlobalResources()
+        {
+        }
+        public static ResourceManager LoadResource(string baseName, string lang)
+        {
+            string strBasePath = AppDomain.CurrentDomain.BaseDirectory.ToString() + "Resources/";
+            ResourceManager rm = ResourceManager.CreateFileBasedResourceManager(baseName + "." + lang, strBasePath, null);          
+            return rm;
+        }
+
+        public static ResourceManager LoadResource(string baseName, string lang, string resourceFolder)
+        {
+            string rootDirectory = resourceFolder.TrimEnd("/".ToCharArray());
+            string strBasePath = AppDomain.CurrentDomain.BaseDirectory.ToString() + rootDirectory + "/";
+            ResourceManager rm = ResourceManager.CreateFileBasedResourceManager(baseName + "." + lang, strBasePath, null);
+            return rm;
+        }
+
+        public static string GetGlobalResource(string lang, string key)
+        {
+            ResourceManager rm = LoadResource("Global", lang);
+            return rm.GetString(key);
+        }
+
+
+        public static string GetGlobalResource(string lang, string key, string resourceFolder)
+        {
+            ResourceManager rm = LoadResource("Global", lang, resourceFolder);
+            return rm.GetString(key);
+        }
+
+        public static string GetResource(string baseName, string lang, string key)
+        {
+            ResourceManager rm = LoadResource(baseName, lang);
+            return rm.GetString(key);
+        }
+
+        public static string GetResource(string baseName, string lang, string key, string resourceFolder)
+        {
+            ResourceManager rm = LoadResource(baseName, lang, resourceFolder);
+            return rm.GetString(key);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace QUABETO.ComLib.Constants
+{
+	public class SQLMULTIORDELIMITED
+	{
+		public const string VALUE = "$@$";
+	}
+}
