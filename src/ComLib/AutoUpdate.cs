@@ -3,7 +3,6 @@ using System.Data;
 using QUABETO.ComLib.XML;
 using System.Web;
 using System.Web.UI.WebControls;
-using QUABETO.ComLib.JSON;
 using QUABETO.ComLib.File;
 
 namespace QUABETO.ComLib

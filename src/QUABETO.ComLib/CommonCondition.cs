@@ -2,7 +2,6 @@ using System;
 using QUABETO.ComLib.XML;
 using System.Web;
 using System.Web.UI.WebControls;
-using QUABETO.ComLib.JSON;
 using QUABETO.ComLib.File;
 
 namespace QUABETO.ComLib

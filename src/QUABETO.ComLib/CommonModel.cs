@@ -1,7 +1,6 @@
 using QUABETO.ComLib.XML;
 using System.Web;
 using System.Web.UI.WebControls;
-using QUABETO.ComLib.JSON;
 using QUABETO.ComLib.File;
 
 namespace QUABETO.ComLib

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.Web.Security;
-using QUABETO.ComLib.Collection;
 using System.Net.Mail;
 using System.Net;
 using QUABETO.ComLib.File;

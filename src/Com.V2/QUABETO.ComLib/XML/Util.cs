@@ -9,7 +9,6 @@ using System.Text;
 using System.Xml;
 using QUABETO.ComLib.File;
 using QUABETO.ComLib.Language;
-using QUABETO.ComLib.Util;
 namespace QUABETO.ComLib.XML
 {
     using DateTime = System.DateTime;
@@ -331,7 +330,7 @@ namespace QUABETO.ComLib.XML
                             break;
                         case "System.String":
                             if (convertUnicodeFromUTF8)
-                                property.SetValue(entityProxy, ConvertUtil.UTF8ToUnicode(node.InnerText.Trim()), null);
+                                property.SetValue(entityProxy, ConvertUtil.UTF8ToUnicode(node.InnerText).Trim(), null);
                             else
                                 property.SetValue(entityProxy, node.InnerText.Trim(), null);
                             break;

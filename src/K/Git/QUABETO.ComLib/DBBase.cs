@@ -234,7 +234,7 @@ namespace QUABETO.ComLib.DB
 		/// <param name="cmdType"></param>
 		/// <param name="parameters"></param>
 		/// <returns></returns>
-		public int ExecuteNonQuery(string sqlString, CommandType cmdType, SqlParameter[] parameters)
+		public int ExecuteNonQuery(string sqlString, CommandType cmdType, SqlParameter[] parameters = null)
 		{
 			try
 			{
@@ -247,7 +247,7 @@ namespace QUABETO.ComLib.DB
 			}
 		}		
 		
-		public object ExecuteScalar(string sqlString, CommandType cmdType, SqlParameter[] parameters)
+		public object ExecuteScalar(string sqlString, CommandType cmdType, SqlParameter[] parameters = null)
 		{
 			try
 			{
@@ -377,7 +377,7 @@ namespace QUABETO.ComLib.DB
 		/// <param name="cmdType"></param>
 		/// <param name="parameters"></param>
 		/// <returns></returns>
-		public DataSet ExecuteQuery(string sqlString, CommandType cmdType, SqlParameter[] parameters)
+		public DataSet ExecuteQuery(string sqlString, CommandType cmdType, SqlParameter[] parameters = null)
 		{
 			try
 			{

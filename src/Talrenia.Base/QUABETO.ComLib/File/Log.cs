@@ -2,6 +2,8 @@ using System;
 
 namespace QUABETO.ComLib.File
 {
+    using DateTime = System.DateTime;
+
     /// <summary>
     /// 系统日志
     /// </summary>

@@ -122,7 +122,7 @@ namespace QUABETO.ComLib.XML
                 sbXmlParams.Append("<Table>");
                 string otp = randomVal;
                 sbXmlParams.Append("<accesscode>" + accessCode + "</accesscode>");
-                string checkSum = QUABETO.ComLib.Security.Encryptor.encryptHMACSHA1(secretKey, funcName + otp + deltaOTP);
+                string checkSum = QUABETO.ComLib.Security.Cryptography.CalcHMACSHA1(funcName + otp + deltaOTP, secretKey);
                 sbXmlParams.Append("<signature>" + checkSum + "</signature>");
                 sbXmlParams.Append("<otp>" + otp + "</otp>");
                 sbXmlParams.Append("</Table></NewDataSet>");
