@@ -68,7 +68,7 @@ namespace QUABETO.ComLib
         {
             try
             {
-                string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\') + "\\" + FILENAME;
+                string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\'), FILENAME);
                 if (!QUABETO.ComLib.File.FileUtil.Exists(filePath))
                 {
                     return null;
@@ -166,7 +166,7 @@ namespace QUABETO.ComLib
 
                 string xmlString = CreateXml(ct);
                 string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\');
-                QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), filePath + "\\" + FILENAME);
+                QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), System.IO.Path.Combine(filePath, FILENAME));
             }
             catch (Exception ex)
             {
@@ -179,7 +179,7 @@ namespace QUABETO.ComLib
             Counter ct = new Counter();
             string xmlString = CreateXml(ct);
             string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\');
-            QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), filePath + "\\" + FILENAME);
+            QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), System.IO.Path.Combine(filePath, FILENAME));
             return ct;
         }
 

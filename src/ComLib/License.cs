@@ -30,14 +30,14 @@ namespace QUABETO.ComLib
         {
             try
             {
-                string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\') + "\\bin\\" + m_strFileName;
+                string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\'), "bin", m_strFileName);
                 if (!QUABETO.ComLib.File.FileUtil.Exists(filePath))
                 {
                     m_strFileName = "System.Web.Ls.dll";
-                    filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\') + "\\bin\\" + m_strFileName;
+                    filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\'), "bin", m_strFileName);
                     if (!QUABETO.ComLib.File.FileUtil.Exists(filePath))
                     {
-                        filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\') + "\\" + m_strFileName;
+                        filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\'), m_strFileName);
                     }
                 }
 
@@ -120,7 +120,7 @@ namespace QUABETO.ComLib
             {
                 string xmlString = CreateXml("");
                 string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\');
-                return QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), filePath + "\\" + m_strFileName);
+                return QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), System.IO.Path.Combine(filePath, m_strFileName));
             }
             catch (Exception ex)
             {

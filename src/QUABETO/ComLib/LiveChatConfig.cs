@@ -33,7 +33,7 @@ namespace QUABETO.ComLib
 
         public List<LiveChatConfig> Load() {
             try {
-                string strFileFullName = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim(new char[] { '\\' }) + "\\" + m_strFileName;
+                string strFileFullName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim(new char[] { '\\' }), m_strFileName);
                 if (!FileUtil.Exists(strFileFullName)) {
                     return new List<LiveChatConfig>();
                 }
@@ -92,7 +92,7 @@ namespace QUABETO.ComLib
 
                 string strFolderPath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim(new char[] { '\\' });
 
-                return FileUtil.Write(Encoding.UTF8.GetBytes(sbXml.ToString()), strFolderPath + "\\" + m_strFileName);
+                return FileUtil.Write(Encoding.UTF8.GetBytes(sbXml.ToString()), System.IO.Path.Combine(strFolderPath, m_strFileName));
             }
             catch (Exception ex) {
                 Log.Write("Save", ex.Source, ex.Message, ex.StackTrace);

@@ -50,20 +50,20 @@ namespace QUABETO.ComLib.File
 
         public static void Write(string msg)
         {
-            string fileName = AppPath() + "\\" + Today("-") + ".log";
+            string fileName = System.IO.Path.Combine(AppPath(), Today("-") + ".log");
             FileUtil.AppendText("[" + Now("-") + "]", fileName);
             FileUtil.AppendText(msg, fileName);
         }
 
         public static void WriteSimple(string msg)
         {
-            string fileName = AppPath() + "\\" + Today("-") + ".log";
+            string fileName = System.IO.Path.Combine(AppPath(), Today("-") + ".log");
             FileUtil.AppendText(msg, fileName);
         }
 
         public static void Write(string funcname, string msg)
         {
-            string fileName = AppPath() + "\\" + Today("-") + ".log";
+            string fileName = System.IO.Path.Combine(AppPath(), Today("-") + ".log");
             FileUtil.AppendText("[" + Now("-") + "]", fileName);
             FileUtil.AppendText("[" + funcname.ToUpper() + "]", fileName);
             FileUtil.AppendText(msg, fileName);
@@ -77,7 +77,7 @@ namespace QUABETO.ComLib.File
 
         public static void Write(string funcname, string src, string msg)
         {
-            string fileName = AppPath() + "\\" + Today("-") + ".log";
+            string fileName = System.IO.Path.Combine(AppPath(), Today("-") + ".log");
             FileUtil.AppendText("[" + Now("-") + "]", fileName);
             FileUtil.AppendText("[" + funcname.ToUpper() + "]", fileName);
             FileUtil.AppendText("[" + src + "]", fileName);
@@ -86,7 +86,7 @@ namespace QUABETO.ComLib.File
 
         public static void Write(string funcname, string src, string msg, string stacktrace)
         {
-            string fileName = AppPath() + "\\" + Today("-") + ".log";
+            string fileName = System.IO.Path.Combine(AppPath(), Today("-") + ".log");
             FileUtil.AppendText("[" + Now("-") + "]", fileName);
             FileUtil.AppendText("[" + funcname.ToUpper() + "]", fileName);
             FileUtil.AppendText("[" + src + "]", fileName);
@@ -96,7 +96,7 @@ namespace QUABETO.ComLib.File
 
         private static string AppPath()
         {
-            string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\logs";
+            string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString(), "logs");
             if (!System.IO.Directory.Exists(filePath))
                 System.IO.Directory.CreateDirectory(filePath);
             return filePath;
