@@ -270,7 +270,7 @@ namespace QUABETO.ComLib.DB
 		{
 			try
 			{
-				SqlParameter[] paras = new SqlParameter[1];
+				SqlParameter[] paras = null;
 				return CreateCommand(sqlString, cmdType, paras).ExecuteReader();				
 			}
 			catch (System.Exception ex)
