@@ -1,4 +1,5 @@
 using System;
+using QUABETO.ComLib;
 
 namespace ComLibTests
 {
@@ -17,5 +18,30 @@ namespace ComLibTests
         {
             return "PRODUCT";
         }
+    }
+}
+
+namespace ComLibTests
+{
+    /// <summary>
+    /// The same fields in the table BOOK.
+    /// </summary>
+    public class Book : Product
+    {
+        public override string ToString()
+        {
+            return "BOOK";
+        }
+    }
+
+    /// <summary>
+    /// A search condition on PRODUCT, made with CommonCondition&lt;T&gt;.Init().
+    /// </summary>
+    public class ProductCondition : CommonCondition
+    {
+        public int ID { get; set; }
+        public string NAME { get; set; }
+        public decimal PRICE { get; set; }
+        public string PRICE_MORE { get; set; }
     }
 }

@@ -384,7 +384,7 @@ namespace QUABETO.ComLib
                 }
                 T obj = new T();
                 bool isObject = false;
-                ModelUtil.SetValueAt(condition, "ORDER BY", fieldDistinct);
+                ModelUtil.SetValueAt(condition, "ORDER_BY", fieldDistinct);
                 sqlString = GetCondition(condition, out isObject, false);
                 if (isObject)
                 {
