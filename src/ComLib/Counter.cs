@@ -105,7 +105,7 @@ namespace QUABETO.ComLib
 
                 if (ct == null)
                 {
-                    return;
+                    ct = CreateNew();
                 }
 
                 if (bUpdateAll)

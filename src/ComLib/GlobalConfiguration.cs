@@ -204,8 +204,8 @@ namespace QUABETO.ComLib
         private string CreateXml()
         {
             System.Text.StringBuilder xmlString = new System.Text.StringBuilder("<NewDataSet><Table>");
-            string xmlSmsConfig = QUABETO.ComLib.XML.DataParse<MetaTags>.ToXml(this.META, false);
-            string xmlSys = QUABETO.ComLib.XML.DataParse<SystemEx>.ToXml(this.SYS, false);
+            string xmlSmsConfig = QUABETO.ComLib.XML.DataParse<MetaTags>.ToXml(this.META, false, "");
+            string xmlSys = QUABETO.ComLib.XML.DataParse<SystemEx>.ToXml(this.SYS, false, "");
             if (!string.IsNullOrEmpty(xmlSmsConfig))
             {
                 xmlString.Append(xmlSmsConfig);
