@@ -56,7 +56,15 @@ namespace QUABETO.ComLib
 
         public static Paging GetPaging(string currentPageName = "curent_page", string itemPerPageName = "items_per_page")
         {
-            return new Paging();
+            Paging paging = new Paging();
+            System.Web.HttpContext context = System.Web.HttpContext.Current;
+            if (context == null)
+            {
+                return paging;
+            }
+            paging.CURRENT_PAGE = NumberUtil.TryParseInt(context.Request[currentPageName], paging.CURRENT_PAGE);
+            paging.ITEM_PER_PAGE = NumberUtil.TryParseInt(context.Request[itemPerPageName], paging.ITEM_PER_PAGE);
+            return paging;
         }
     }
 
