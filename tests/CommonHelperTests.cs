@@ -36,11 +36,13 @@ namespace ComLibTests
             Assert.True(quan.ACTIVE);
             Assert.Equal(new DateTime(2026, 12, 10), quan.CREATE_DATE);
             Assert.Equal("Tất", CommonHelper<Product>.GetOne("SELECT TOP 1 * FROM PRODUCT WHERE [PRICE] = 40").NAME);
+            Assert.Equal(10m, CommonHelper<Product>.GetOne(byName, "proGetOne").PRICE);
 
             ProductCondition byId = Condition();
             byId.ORDER_BY = "ID";
             Assert.Equal(new[] { "Giày", "Tất" }, CommonHelper<Product>.GetList(byId, 2, 2).Select(p => p.NAME));
             Assert.Equal(new[] { "Mũ" }, CommonHelper<Product>.GetList(byId, 3, 2).Select(p => p.NAME));
+            Assert.Contains("<NAME>Giày</NAME>", CommonHelper<Product>.GetList2Xml(byId, 2, 2));
             ProductCondition dear = Condition();
             dear.PRICE_MORE = "25";
             Assert.Equal(3, CommonHelper<Product>.GetList(dear).Count);

@@ -31,6 +31,8 @@ namespace ComLibTests
             SqlParameter[] param = new DBBase().BSSqlParameter(new[] { "@Condition", "@Table", "@OrderBy" },
                 new[] { SqlDbType.NVarChar, SqlDbType.VarChar, SqlDbType.NVarChar }, new object[] { " WHERE [QTY] = 3", "ACCESS_ITEM", "" });
             Assert.Equal("Sách", DBAccess.Select("proGetOne", param).Tables[0].Rows[0]["NAME"]);
+            Assert.Equal(1, new DBAccess().SelectEx("SELECT * FROM ACCESS_ITEM").Tables[0].Rows.Count);
+            Assert.Equal("ComLib", DBAccess.GetDBBase("CNString").CurrentDatabaseName());
         }
 
         [Fact]
