@@ -49,7 +49,10 @@ namespace SqlServerStandIn
         {
             try
             {
-                new SqliteCommand(command, m_cn).ExecuteNonQuery();
+                using (SqliteCommand cmd = new SqliteCommand(command, m_cn))
+                {
+                    cmd.ExecuteNonQuery();
+                }
             }
             catch (SqliteException)
             {
@@ -64,15 +67,17 @@ namespace SqlServerStandIn
             {
                 try
                 {
-                    SqliteCommand cmd = new SqliteCommand(SqlTranslator.Translate(statement), m_cn);
-                    if (parameters != null)
+                    using (SqliteCommand cmd = new SqliteCommand(SqlTranslator.Translate(statement), m_cn))
                     {
-                        foreach (KeyValuePair<string, object> p in parameters)
-                            cmd.Parameters.Add(new SqliteParameter(p.Key, p.Value ?? DBNull.Value));
-                    }
-                    using (SqliteDataReader reader = cmd.ExecuteReader())
-                    {
-                        results.Add(ReadResult(reader, statement));
+                        if (parameters != null)
+                        {
+                            foreach (KeyValuePair<string, object> p in parameters)
+                                cmd.Parameters.Add(new SqliteParameter(p.Key, p.Value ?? DBNull.Value));
+                        }
+                        using (SqliteDataReader reader = cmd.ExecuteReader())
+                        {
+                            results.Add(ReadResult(reader, statement));
+                        }
                     }
                 }
                 catch (SqliteException ex)
