@@ -103,6 +103,11 @@ namespace ComLibTests
             Assert.Equal(120m, CommonHelperEx<Product>.GetOne(ghe).PRICE);
             Assert.Equal(1, CommonHelperEx<Product>.Delete(chair.ID));
             Assert.Equal(2, CommonHelperEx<Product>.Count(Condition()));
+
+            QUABETO.ComLib.DB.DBAccessEx.Insert("INSERT INTO PRODUCT (NAME) VALUES (N'Sổ')");
+            ProductCondition so = Condition();
+            so.NAME = "Sổ";
+            Assert.Equal(new[] { 0m, CommonHelperEx<Product>.GetOne(so).ID }, CommonHelperEx<Product>.Sum(new[] { "PRICE", "ID" }, so));
         }
 
         [Fact]
@@ -129,7 +134,7 @@ namespace ComLibTests
                 CommonHelper<Product>.Pagination(1, 1, "/products"), CommonHelper<Product>.Pagination(1, 1, "/products", 10),
                 CommonHelper<Product>.PaginationEx(1, 1, "/products"), CommonHelperEx<Product>.Pagination(1, 1, "/products"),
                 CommonHelperEx<Product>.Pagination(1, 1, "/products", 10), CommonHelperEx<Product>.PaginationEx(1, 1, "/products") };
-            foreach (string html in single) Assert.DoesNotContain("<a ", html);
+            foreach (string html in single) Assert.Equal("", html);
         }
     }
 }

@@ -46,7 +46,9 @@ namespace ComLibTests
 
             SqlTransaction trans = db.BeginTransaction();
             Assert.Equal(1, db.ExecuteNonQuery("UPDATE DBBASE_ITEM SET QTY = @QTY", CommandType.Text, Params(db, "", 7), trans));
+            Assert.Equal(1, db.ExecuteNonQuery("UPDATE DBBASE_ITEM SET NAME = N'Bút chì'", CommandType.Text, null, trans));
             db.CommitTransaction(trans);
+            Assert.Equal("Bút chì", db.ExecuteScalar("SELECT NAME FROM DBBASE_ITEM", CommandType.Text));
             trans = db.BeginTransaction();
             db.ExecuteNonQuery("DELETE FROM DBBASE_ITEM WHERE QTY = @QTY", CommandType.Text, Params(db, "", 7), trans);
             using (SqlDataReader reader = db.ExecuteReader("SELECT * FROM DBBASE_ITEM", CommandType.Text, null, trans))
@@ -62,6 +64,7 @@ namespace ComLibTests
         public void OpensByConnectionStringAndByParts()
         {
             DBBase byString = new DBBase();
+            Assert.False(byString.IsOpen());
             byString.OpenCN(Settings.ConnectionString);
             Assert.True(byString.IsOpen());
             Assert.Equal(2L, byString.ExecuteScalar("SELECT 1 + 1", CommandType.Text));

@@ -50,6 +50,16 @@ namespace ComLibTests
             Assert.Equal(first.THISWEEK + 1, second.THISWEEK);
             Assert.Equal(first.THISMONTH + 1, second.THISMONTH);
             Assert.Equal(first.TOTAL + 1, second.TOTAL);
+
+            counter.Save(true, "Mozilla/5.0 (compatible; Googlebot/2.1; +http://www.google.com/bot.html)");
+            Assert.Equal(second.TODAY, counter.Load().TODAY);
+
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "counter.xml");
+            string lastMonth = System.IO.File.ReadAllText(file).Replace("<LASTMONTH>" + DateTime.Today.Month + "<", "<LASTMONTH>" + (DateTime.Today.Month % 12 + 1) + "<");
+            System.IO.File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(lastMonth, "<THISMONTH>[0-9]+<", "<THISMONTH>500<"));
+            counter.Save(true);
+            Counter newMonth = counter.Load();
+            Assert.Equal(newMonth.TODAY, newMonth.THISMONTH);
         }
 
         [Fact]
@@ -86,6 +96,14 @@ namespace ComLibTests
 
             loaded.CURRENT_VERSION = "1.2.4";
             Assert.True(loaded.Save());
+            Assert.Equal("1.2.4", new AutoUpdate().Load().CURRENT_VERSION);
+
+            InBase("shop-version.config");
+            Assert.True(AutoUpdate.Save(new AutoUpdate { CURRENT_VERSION = "2.0" }, "shop-version.config"));
+            AutoUpdate shop = new AutoUpdate().Load("shop-version.config");
+            shop.CURRENT_VERSION = "2.1";
+            Assert.True(shop.Save());
+            Assert.Equal("2.1", new AutoUpdate().Load("shop-version.config").CURRENT_VERSION);
             Assert.Equal("1.2.4", new AutoUpdate().Load().CURRENT_VERSION);
         }
 

@@ -33,6 +33,10 @@ namespace ComLibTests
             public string TAG_MULTI_OR { get; set; }
             public string RECEIPTFROM { get; set; }
             public string RECEIPTTO { get; set; }
+            public string CUSTOMERPHONE { get; set; }
+            public string CUSTOMERPHONE2 { get; set; }
+            public string PHONENUMBER { get; set; }
+            public string PHONENUMBER2 { get; set; }
         }
 
         private static string Flat(string sql)
@@ -66,8 +70,8 @@ namespace ComLibTests
         [Fact]
         public void ConditionMatchesSetValues()
         {
-            Assert.StartsWith("WHERE [ID]=5 AND [NAME]=N'Áo ''đỏ''' AND [PRICE]=12.5 AND [ACTIVE]=True", Flat(DataParse<Product>.SQLCondition(Shirt)));
-            Assert.StartsWith("WHERE [NAME]=N'x' AND [ACTIVE]=False", Flat(DataParse<Product>.SQLCondition(new Product { NAME = "x" })));
+            Assert.Equal("WHERE [ID]=5 AND [NAME]=N'Áo ''đỏ''' AND [PRICE]=12.5 AND [ACTIVE]=1 AND [CREATE_DATE]='20261210'", Flat(DataParse<Product>.SQLCondition(Shirt)));
+            Assert.Equal("WHERE [NAME]=N'x' AND [ACTIVE]=0", Flat(DataParse<Product>.SQLCondition(new Product { NAME = "x" })));
         }
 
         [Fact]
@@ -98,6 +102,17 @@ namespace ComLibTests
             Search order = CommonCondition<Search>.Init();
             order.ORDER_BY = "NAME";
             Assert.Equal(" ORDER BY NAME ", DataParse<Search>.SQLSearchCondition(order));
+
+            Search form = CommonCondition<Search>.Init();
+            form.OPERATOR = "or";
+            form.SEARCH_TYPE = "contains";
+            form.NAME = "Hà";
+            form.ID = 3;
+            form.ORDER_BY = "NAME DESC, ID";
+            form.ORDER_TYPE = "SIDEWAYS";
+            Assert.Equal("WHERE [NAME] = N'Hà' or [ID] = 3 ORDER BY NAME DESC, ID", Flat(DataParse<Search>.SQLSearchCondition(form)));
+            form.ORDER_BY = "price (high to low)";
+            Assert.Equal("WHERE [NAME] = N'Hà' or [ID] = 3", Flat(DataParse<Search>.SQLSearchCondition(form)));
         }
 
         [Fact]
@@ -110,9 +125,21 @@ namespace ComLibTests
             z.RECEIPTTO = "20261231";
             z.ORDER_BY = "ID";
             z.ORDER_TYPE = "DESC";
-            Assert.Equal("WHERE [NAME] LIKE N'%Hà%' AND (RECEIPTDATE BETWEEN 20261201 AND 20261231) ORDER BY ID DESC", Flat(DataParse<Search>.SQLSearchCondition_000(z)));
+            Assert.Equal("WHERE [NAME] LIKE N'%Hà%' AND (RECEIPTDATE BETWEEN '20261201' AND '20261231') ORDER BY ID DESC", Flat(DataParse<Search>.SQLSearchCondition_000(z)));
             z.ORDER_TYPE = "SIDEWAYS";
             Assert.EndsWith("ORDER BY ID", Flat(DataParse<Search>.SQLSearchCondition_000(z)));
+            z.OPERATOR = "or";
+            z.SEARCH_TYPE = "contains";
+            z.ORDER_BY = "price (high to low)";
+            Assert.Equal("WHERE [NAME] = N'Hà' or (RECEIPTDATE BETWEEN '20261201' AND '20261231')", Flat(DataParse<Search>.SQLSearchCondition_000(z)));
+
+            Search phones = CommonCondition<Search>.Init();
+            phones.CUSTOMERPHONE = "0901";
+            phones.CUSTOMERPHONE2 = "0902";
+            phones.PHONENUMBER = "0903";
+            phones.PHONENUMBER2 = "0904";
+            Assert.Equal("WHERE (CUSTOMERPHONE = '0901' OR CUSTOMERPHONE2 = '0902') AND (PHONENUMBER = '0903' OR PHONENUMBER2 = '0904')",
+                Flat(DataParse<Search>.SQLSearchCondition_000(phones)));
         }
     }
 }

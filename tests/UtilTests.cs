@@ -38,6 +38,11 @@ namespace ComLibTests
             Assert.True(FileUtil.Exists(c));
             Assert.Equal(Path.Combine(dir, "a[1].txt"), FileUtil.GetFileName(a));
             Assert.Equal(Path.Combine(dir, "new.txt"), FileUtil.GetFileName(Path.Combine(dir, "new.txt")));
+            string readme = Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "v1.2")).FullName, "README");
+            System.IO.File.WriteAllText(readme, "x");
+            Assert.Equal(readme + "[1]", FileUtil.GetFileName(readme));
+            System.IO.File.WriteAllBytes(b, new byte[] { 0xEF, 0xBB, 0xBF, (byte)'<', (byte)'a', (byte)'>' });
+            Assert.Equal("<a>", FileUtil.Read(b));
             Assert.True(FileUtil.RenameFile(c, Path.Combine(dir, "d.txt")));
             Assert.False(FileUtil.Exists(c));
             Assert.False(FileUtil.RenameFile(c, a));
@@ -66,6 +71,7 @@ namespace ComLibTests
             Assert.Equal("261210", DateTimeConvert.GetDate(when, "yyMMdd"));
             Assert.Equal(new DateTime(2026, 12, 10), DateTimeConvert.GetDateEx("10/12/2026"));
             Assert.Equal(when, DateTimeConvert.GetDateEx("20261210143005"));
+            Assert.Equal(when, DateTimeConvert.GetDateEx("10/12/2026 14:30:05"));
             Assert.Equal(new DateTime(), DateTimeConvert.GetDateEx("2026"));
             Assert.Equal(2026, DateTimeConvert.GetYear("2026/12/10"));
             Assert.Equal(12, DateTimeConvert.GetMonth("2026-12-10"));
@@ -162,6 +168,19 @@ namespace ComLibTests
             Assert.Null(ModelUtil.GetValueAt(item, "NOPE"));
             ModelUtil.SetValueAt(item, "name", "Vở");
             Assert.Equal("Vở", item.NAME);
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                item.PRICE = 1.5m;
+                Assert.Equal(1.5m, ModelUtil.GetValueAt(item, "PRICE"));
+                Assert.Equal("PRICE", ModelUtil.GetPropertiesName(item, "1,5"));
+                Assert.Equal("PRICE", ModelUtil.GetPropertiesName(item, 1.5m));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             Assert.Equal(new[] { "FIELDS", "EXCLUDE", "CONDITIONFIELDS", "CONDITIONVALUES" }, new FieldsCondition("NAME", true).ListProperty());
             ProductCondition condition = CommonCondition<ProductCondition>.Init();

@@ -72,7 +72,7 @@ namespace ComLibTests
                 Assert.Equal(8, signed[1].ParamValue.Length);
                 Assert.Equal(Cryptography.CalcHMACSHA1("GetOrder" + signed[1].ParamValue + "60", "s3cret"), signed[2].ParamValue);
             }
-            Assert.Equal("", ParamUtil.GenerateXmlParams(null, "GetOrder", "shop01", "s3cret", "60"));
+            Assert.Equal(new[] { "accesscode", "otv", "signature" }, ParamUtil.ParseXmlParams(ParamUtil.GenerateXmlParams(null, "GetOrder", "shop01", "s3cret", "60")).Select(p => p.ParamName));
         }
 
         [Fact]

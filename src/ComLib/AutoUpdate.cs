@@ -46,6 +46,7 @@ namespace QUABETO.ComLib
                 { return new AutoUpdate(); }
                 var _fv = DataParse<AutoUpdate>.FromDataSetXml(FileUtil.Read(_fileName));
                 if (_fv == null) { _fv = new AutoUpdate(); }
+                _fv.m_strFileName = fileName;
                 return _fv;
             }
             catch (Exception ex)

@@ -157,11 +157,8 @@ namespace QUABETO.ComLib
                 }
                 if (System.DateTime.Today.Month != ct.LASTMONTH)
                 {
-                    if (System.DateTime.Today.Day == 1)
-                    {
-                        ct.THISMONTH = ct.TODAY;
-                        ct.LASTMONTH = System.DateTime.Today.Month;
-                    }
+                    ct.THISMONTH = ct.TODAY;
+                    ct.LASTMONTH = System.DateTime.Today.Month;
                 }
 
                 string xmlString = CreateXml(ct);
@@ -208,7 +205,7 @@ namespace QUABETO.ComLib
                 return false;
             }
             string lstHostNotUpdate = QUABETO.ComLib.Config.ConfigReader.ReadString("overlook_robots");
-            if (!string.IsNullOrEmpty(lstHostNotUpdate) && (";" + hostName + ";").IndexOf(lstHostNotUpdate) > -1)
+            if (!string.IsNullOrEmpty(lstHostNotUpdate) && Array.Exists(lstHostNotUpdate.ToLower().Split(','), robot => robot.Trim().Length > 0 && hostName.ToLower().IndexOf(robot.Trim()) > -1))
             {
                 return false;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace QUABETO.ComLib
@@ -29,7 +30,7 @@ namespace QUABETO.ComLib
                 if (info.PropertyType.FullName.Equals(typeof(decimal).ToString()) || info.PropertyType.FullName.Equals(typeof(double).ToString())
                     || info.PropertyType.FullName.Equals(typeof(float).ToString()) || info.PropertyType.FullName.Equals(typeof(int).ToString()))
                 {
-                    if ((NumberUtil.ToNumber(info.GetValue(item, null)?.ToString() ?? "") == NumberUtil.ToNumber(val?.ToString() ?? "")) && (string.IsNullOrEmpty(prefixProName) || info.Name.IndexOf(prefixProName) == 0))
+                    if ((NumberUtil.ToNumber(Convert.ToString(info.GetValue(item, null), CultureInfo.InvariantCulture), "en") == NumberUtil.ToNumber(Convert.ToString(val, CultureInfo.InvariantCulture), val is string ? "vi" : "en")) && (string.IsNullOrEmpty(prefixProName) || info.Name.IndexOf(prefixProName) == 0))
                     {
                         return info.Name;
                     }
@@ -57,7 +58,7 @@ namespace QUABETO.ComLib
                     if (info.PropertyType.FullName.Equals(typeof(decimal).ToString()) || info.PropertyType.FullName.Equals(typeof(double).ToString())
                     || info.PropertyType.FullName.Equals(typeof(float).ToString()) || info.PropertyType.FullName.Equals(typeof(int).ToString()))
                     {
-                        return NumberUtil.ToNumber(info.GetValue(item, null)?.ToString() ?? "");
+                        return NumberUtil.ToNumber(Convert.ToString(info.GetValue(item, null), CultureInfo.InvariantCulture), "en");
                     }
                     return info.GetValue(item, null);
                 }

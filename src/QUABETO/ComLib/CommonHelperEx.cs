@@ -698,8 +698,8 @@ namespace QUABETO.ComLib
                     if (nCurPage < nTotalPages) {
                         sb.Append("<li><a href=\"javascript:void(0);\"  onclick=\"NextPage('" + link + "'," + nView + ");\">»</a></li>");
                     }
+                    sb.Append("</ul></div>");
                 }
-                sb.Append("</ul></div>");
                 return sb.ToString();
             }
             catch (Exception ex) {
@@ -748,8 +748,8 @@ namespace QUABETO.ComLib
                     if (nCurPage < nTotalPages) {
                         sb.Append("<li><a href=\"" + link + p + "p=plus1\">»</a></li>");
                     }
+                    sb.Append("</ul></div>");
                 }
-                sb.Append("</ul></div>");
                 return sb.ToString();
             }
             catch (Exception ex) {
@@ -797,8 +797,8 @@ namespace QUABETO.ComLib
                     if (nCurPage < nTotalPages) {
                         sb.Append("<li><a href=\"javascript:void(0)\" onclick=\"Go2(9999)\">»</a></li>");
                     }
+                    sb.Append("</ul></div>");
                 }
-                sb.Append("</ul></div>");
                 return sb.ToString();
             }
             catch (Exception ex) {
@@ -866,9 +866,7 @@ namespace QUABETO.ComLib
                     for (int i = 0; i < fieldNames.Length; i++) {
                         try {
                             string sumValue = ("" + ds.Tables[0].Rows[0][i]) ?? "";
-                            if (!string.IsNullOrEmpty(sumValue)) {
-                                lstValue.Add(decimal.Parse(sumValue));
-                            }
+                            lstValue.Add(NumberUtil.TryParseDecimal(sumValue));
                         }
                         catch { 
                         }

@@ -995,8 +995,8 @@ namespace QUABETO.ComLib
                     {
                         sb.Append("<li><a href=\"javascript:void(0);\"  onclick=\"NextPage('" + link + "'," + nView + ");\">»</a></li>");
                     }
+                    sb.Append("</ul></div>");
                 }
-                sb.Append("</ul></div>");
                 return sb.ToString();
             }
             catch (Exception ex)

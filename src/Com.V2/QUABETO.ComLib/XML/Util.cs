@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Xml;
+using QUABETO.ComLib.Constants;
 using QUABETO.ComLib.File;
 using QUABETO.ComLib.Language;
 namespace QUABETO.ComLib.XML
@@ -698,6 +699,18 @@ namespace QUABETO.ComLib.XML
                         builder.AppendLine(operatorPattern + "[" + property.Name + "]=N'" + (property.GetValue(item, null) + "" ?? "").Replace("'", "''") + "'");
                         operatorPattern = " AND ";
                         break;
+                    case "System.Boolean":
+                        builder.AppendLine(operatorPattern + "[" + property.Name + "]=" + ((bool)property.GetValue(item, null) ? "1" : "0"));
+                        operatorPattern = " AND ";
+                        break;
+                    case "System.DateTime":
+                        DateTime dateTimeVal = (DateTime)property.GetValue(item, null);
+                        if (dateTimeVal > DateTime.MinValue)
+                        {
+                            builder.AppendLine(operatorPattern + "[" + property.Name + "]='" + dateTimeVal.Year + dateTimeVal.Month.ToString("00") + dateTimeVal.Day.ToString("00") + "'");
+                            operatorPattern = " AND ";
+                        }
+                        break;
                     default:
                         builder.AppendLine(operatorPattern + "[" + property.Name + "]=" + property.GetValue(item, null));
                         operatorPattern = " AND ";
@@ -706,6 +719,33 @@ namespace QUABETO.ComLib.XML
             }
             return builder.ToString();
         }
+
+        private static readonly string[] m_arrOperators = { SQLOPERATORS.AND, SQLOPERATORS.OR };
+        private static readonly string[] m_arrSearchTypes = { SQLSEARCHTYPES.EQUAL, SQLSEARCHTYPES.LIKE, SQLSEARCHTYPES.MORE_THAN, SQLSEARCHTYPES.MORE_THAN_EQUAL
+                                                            , SQLSEARCHTYPES.LESS_THAN, SQLSEARCHTYPES.LESS_THAN_EQUAL, SQLSEARCHTYPES.NOT };
+
+        /// <summary>
+        /// The search word when it is one of the allowed words, else the default word
+        /// </summary>
+        private static string AllowedWord(string word, string defaultWord, params string[] allowedWords)
+        {
+            foreach (string allowed in allowedWords)
+            {
+                if (allowed.Trim().Equals((word ?? "").Trim(), StringComparison.OrdinalIgnoreCase))
+                    return word;
+            }
+            return defaultWord;
+        }
+
+        /// <summary>
+        /// The sort fields when they are column names, each with ASC or DESC or not, else ""
+        /// </summary>
+        private static string SortFields(string fields)
+        {
+            string field = @"(\w+|\[[\w ]+\])(\.(\w+|\[[\w ]+\]))*(\s+(ASC|DESC))?";
+            return System.Text.RegularExpressions.Regex.IsMatch(fields ?? "", @"^\s*" + field + @"(\s*,\s*" + field + @")*\s*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase) ? fields : "";
+        }
+
         /// <summary>
         /// Search query base on fields is Contant special key word lick: FROM, TO, FR etc
         /// </summary>
@@ -1309,9 +1349,9 @@ namespace QUABETO.ComLib.XML
             #endregion
 
             #region Final month search for support search model that generate on form
-            if (!string.IsNullOrEmpty(operators.ORDER_BY) && preferenceOrTable!=false)
+            if (!string.IsNullOrEmpty(SortFields(operators.ORDER_BY)) && preferenceOrTable!=false)
             {
-                operators.ORDER_BY = " ORDER BY " + operators.ORDER_BY + " " + operators.ORDER_TYPE;
+                operators.ORDER_BY = " ORDER BY " + operators.ORDER_BY + " " + AllowedWord(operators.ORDER_TYPE, "", "ASC", "DESC");
             }
             else
             {
@@ -1321,7 +1361,7 @@ namespace QUABETO.ComLib.XML
             string result = operators.ORDER_BY;
             if (builder.Length > 9)
             {
-                result = builder.ToString().Replace("{OPERTATOR}", " " + operators.OPERATOR + " ").Replace("{SEARCH_TYPE}", " " + operators.SEARCH_TYPE + " ").Replace("{SEARCH_TYPE_0}", operators.SEARCH_TYPE0)
+                result = builder.ToString().Replace("{OPERTATOR}", " " + AllowedWord(operators.OPERATOR, SQLOPERATORS.AND, m_arrOperators) + " ").Replace("{SEARCH_TYPE}", " " + AllowedWord(operators.SEARCH_TYPE, SQLSEARCHTYPES.EQUAL, m_arrSearchTypes) + " ").Replace("{SEARCH_TYPE_0}", operators.SEARCH_TYPE0.Replace("'", "''"))
                                        + " " + operators.ORDER_BY;
             }
             #endregion
@@ -1336,9 +1376,9 @@ namespace QUABETO.ComLib.XML
             StringBuilder builder = new StringBuilder();
             builder.AppendLine(" WHERE ");
 
-            string mvmntDateBW = " (MVMNT_DATE BETWEEN {0} AND {1}) ";
-            string receiptDateBW = " (RECEIPTDATE BETWEEN {0} AND {1}) ";
-            string deliveryDate = " (DELIVERYDATE BETWEEN {0} AND {1}) ";
+            string mvmntDateBW = " (MVMNT_DATE BETWEEN '{0}' AND '{1}') ";
+            string receiptDateBW = " (RECEIPTDATE BETWEEN '{0}' AND '{1}') ";
+            string deliveryDate = " (DELIVERYDATE BETWEEN '{0}' AND '{1}') ";
             string customerPhone = " (CUSTOMERPHONE {SEARCH_TYPE} '{SEARCH_TYPE_0}{0}{SEARCH_TYPE_0}' OR CUSTOMERPHONE2 {SEARCH_TYPE} '{SEARCH_TYPE_0}{1}{SEARCH_TYPE_0}') ";
             int phone3Count = 0;
             string phoneNum = " (PHONENUMBER {SEARCH_TYPE} '{SEARCH_TYPE_0}{0}{SEARCH_TYPE_0}' OR PHONENUMBER2 {SEARCH_TYPE} '{SEARCH_TYPE_0}{1}{SEARCH_TYPE_0}') ";
@@ -1366,11 +1406,11 @@ namespace QUABETO.ComLib.XML
                         #region Search condition
                         if (properties[i].Name.Equals("OPERATOR"))
                         {
-                            operatorPattern = (properties[i].GetValue(item, null) + "") ?? "";
+                            operatorPattern = AllowedWord((properties[i].GetValue(item, null) + "") ?? "", SQLOPERATORS.AND, m_arrOperators);
                         }
                         else if (properties[i].Name.Equals("SEARCH_TYPE"))
                         {
-                            searchTypePattern = (properties[i].GetValue(item, null) + "") ?? "";
+                            searchTypePattern = AllowedWord((properties[i].GetValue(item, null) + "") ?? "", SQLSEARCHTYPES.EQUAL, m_arrSearchTypes);
                             if (searchTypePattern.ToUpper().Trim().Equals("LIKE"))
                                 searchType0Pattern = "%";
                             else
@@ -1378,7 +1418,7 @@ namespace QUABETO.ComLib.XML
                         }
                         else if (properties[i].Name.Equals("ORDER_BY"))
                         {
-                            orderPattern = (properties[i].GetValue(item, null) + "") ?? "";
+                            orderPattern = SortFields((properties[i].GetValue(item, null) + "") ?? "");
                         }
                         else if (properties[i].Name.Equals("ORDER_TYPE"))
                         {
@@ -1405,22 +1445,22 @@ namespace QUABETO.ComLib.XML
                         }
                         else if (properties[i].Name.Equals("RECEIPTFROM"))
                         {
-                            receiptDateBW = receiptDateBW.Replace("{0}", (properties[i].GetValue(item, null) + "") ?? "");
+                            receiptDateBW = receiptDateBW.Replace("{0}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
                             searchCondition3++;
                         }
                         else if (properties[i].Name.Equals("RECEIPTTO"))
                         {
-                            receiptDateBW = receiptDateBW.Replace("{1}", (properties[i].GetValue(item, null) + "") ?? "");
+                            receiptDateBW = receiptDateBW.Replace("{1}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
                             searchCondition3++;
                         }
                         else if (properties[i].Name.Equals("DELIVERYFROM"))
                         {
-                            deliveryDate = deliveryDate.Replace("{0}", (properties[i].GetValue(item, null) + "") ?? "");
+                            deliveryDate = deliveryDate.Replace("{0}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
                             searchCondition2++;
                         }
                         else if (properties[i].Name.Equals("DELIVERYTO"))
                         {
-                            deliveryDate = deliveryDate.Replace("{1}", (properties[i].GetValue(item, null) + "") ?? "");
+                            deliveryDate = deliveryDate.Replace("{1}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
                             searchCondition2++;
                         }
                         else if (properties[i].Name.Equals("CUSTOMERPHONE"))
@@ -1445,12 +1485,12 @@ namespace QUABETO.ComLib.XML
                         }
                         else if (properties[i].Name.Equals("MVMNT_DATE_FROM"))
                         {
-                            mvmntDateBW = mvmntDateBW.Replace("{0}", (properties[i].GetValue(item, null) + "") ?? "");
+                            mvmntDateBW = mvmntDateBW.Replace("{0}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
                             searchCondition4++;
                         }
                         else if (properties[i].Name.Equals("MVMNT_DATE_TO"))
                         {
-                            mvmntDateBW = mvmntDateBW.Replace("{1}", (properties[i].GetValue(item, null) + "") ?? "");
+                            mvmntDateBW = mvmntDateBW.Replace("{1}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
                             searchCondition4++;
                         }
                         else
@@ -1604,11 +1644,13 @@ namespace QUABETO.ComLib.XML
             if (phone3Count == 2)
             {
                 builder.Append(operatorTemp + customerPhone);
+                operatorTemp = "{OPERTATOR}";
             }
 
             if (searchCondition5 == 2)
             {
                 builder.Append(operatorTemp + phoneNum);
+                operatorTemp = "{OPERTATOR}";
             }
 
             if (searchCondition4 == 2)

@@ -23,7 +23,7 @@ namespace QUABETO.ComLib.DB
 
         public bool IsOpen()
         {
-            if (m_cn.State == ConnectionState.Open)
+            if (m_cn != null && m_cn.State == ConnectionState.Open)
             {
                 return true;
             }
@@ -474,7 +474,7 @@ namespace QUABETO.ComLib.DB
 		{
 			try
 			{
-				if (string.IsNullOrEmpty(sqlString) || parameters == null)
+				if (string.IsNullOrEmpty(sqlString))
 					return 0;
 
 				if (m_cn == null || m_cn.State != ConnectionState.Open) 
@@ -485,7 +485,10 @@ namespace QUABETO.ComLib.DB
 				SqlCommand cmd = new SqlCommand();
 
 				cmd.CommandType = cmdType;
-				cmd.Parameters.AddRange(parameters);
+				if (parameters != null)
+				{
+					cmd.Parameters.AddRange(parameters);
+				}
 				cmd.Connection = m_cn;
 				cmd.CommandText = sqlString;
 				

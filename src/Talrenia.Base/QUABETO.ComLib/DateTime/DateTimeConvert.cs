@@ -12,6 +12,7 @@ namespace QUABETO.ComLib.DateTime
             strDate = strDate.Replace(" ", "");
             strDate = strDate.Replace("/", "");
             strDate = strDate.Replace("-", "");
+            strDate = strDate.Replace(":", "");
             return strDate;
         }
 
@@ -286,12 +287,12 @@ namespace QUABETO.ComLib.DateTime
 
             if (strDate.Length < 8) return new System.DateTime();
 
-            strDate = strDate.Replace(" ", "");
-            string[] dateSegment = strDate.Split("/".ToCharArray());
+            string[] dateSegment = strDate.Split(' ')[0].Split("/".ToCharArray());
             if ((dateSegment == null) || (dateSegment.Length < 3))
             {
-                dateSegment = strDate.Split("-".ToCharArray());
+                dateSegment = strDate.Split(' ')[0].Split("-".ToCharArray());
             }
+            strDate = strDate.Replace(" ", "");
             if ((dateSegment == null) || (dateSegment.Length < 3))
             {
                 dateSegment = new string[] { strDate.Substring(6, 2), strDate.Substring(4, 2), strDate.Substring(0, 4) };

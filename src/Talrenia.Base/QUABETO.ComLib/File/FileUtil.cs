@@ -80,7 +80,8 @@ namespace QUABETO.ComLib.File
                 rs.Read(bs, 0, len);
                 rs.Close();
 
-                return System.Text.Encoding.UTF8.GetString(bs);
+                int start = (len >= 3 && bs[0] == 0xEF && bs[1] == 0xBB && bs[2] == 0xBF) ? 3 : 0;
+                return System.Text.Encoding.UTF8.GetString(bs, start, len - start);
             }
             catch
             {
@@ -234,14 +235,12 @@ namespace QUABETO.ComLib.File
                 if (string.IsNullOrEmpty(fileName)) return "";
                 if (!Exists(fileName)) return fileName;
 
-                string[] parts = fileName.Split(new char[] { '.' });
-                string ext = parts[parts.Length - 1];
-                parts[parts.Length - 1] = "";
-                string name = string.Join(".", parts).Trim(new char[] { '.' });
+                string ext = System.IO.Path.GetExtension(fileName);
+                string name = fileName.Substring(0, fileName.Length - ext.Length);
 
                 for (int i = 1; i < int.MaxValue; i++)
                 {
-                    string newName = name + "[" + i + "]." + ext;
+                    string newName = name + "[" + i + "]" + ext;
                     if (!Exists(newName)) return newName;
                 }
                 return "";

@@ -186,10 +186,6 @@ namespace QUABETO.ComLib.XML
         {
             try
             {
-                if (param == null)
-                {
-                    return "";
-                }
                 //计算安全码
                 int otvVal = NextOtv();
                 ParamItemList signParam = new ParamItemList(new ParamItem("accesscode", accessCode));

@@ -21,7 +21,7 @@ namespace QUABETO.ComLib.Config
 					{
 						foreach (XmlNode xNode in xElem.ChildNodes)
 						{
-							if (xNode.Attributes[0].Value.Equals(key))
+							if (xNode.Name.Equals("add") && xNode.Attributes[0].Value.Equals(key))
 							{
 								xNode.Attributes[1].Value = value; 
 								iret = 1;
