@@ -707,7 +707,7 @@ namespace QUABETO.ComLib.XML
                         DateTime dateTimeVal = (DateTime)property.GetValue(item, null);
                         if (dateTimeVal > DateTime.MinValue)
                         {
-                            builder.AppendLine(operatorPattern + "[" + property.Name + "]='" + dateTimeVal.Year + dateTimeVal.Month.ToString("00") + dateTimeVal.Day.ToString("00") + "'");
+                            builder.AppendLine(operatorPattern + "[" + property.Name + "]='" + QUABETO.ComLib.DateTime.DateTimeConvert.GetDate(dateTimeVal, "yyyyMMdd") + "'");
                             operatorPattern = " AND ";
                         }
                         break;
