@@ -1,4 +1,5 @@
 using System;
+using QUABETO.ComLib.Constants;
 using QUABETO.ComLib.XML;
 using System.Web;
 using System.Web.UI.WebControls;
@@ -11,8 +12,8 @@ namespace QUABETO.ComLib
         // mặc định
         public CommonCondition()
         {
-            OPERATOR = " AND ";
-            SEARCH_TYPE = " = ";
+            OPERATOR = SQLOPERATORS.AND;
+            SEARCH_TYPE = SQLSEARCHTYPES.EQUAL;
             ORDER_BY = "";
             ORDER_TYPE = "";
         }

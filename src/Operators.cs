@@ -1,3 +1,5 @@
+using QUABETO.ComLib.Constants;
+
 namespace QUABETO.ComLib
 {
     public class Operators
@@ -7,8 +9,8 @@ namespace QUABETO.ComLib
          */
         public Operators() {
 
-            OPERATOR = " AND ";
-            SEARCH_TYPE = " = ";
+            OPERATOR = SQLOPERATORS.AND;
+            SEARCH_TYPE = SQLSEARCHTYPES.EQUAL;
             SEARCH_TYPE0 = "";
             ORDER_BY = "";
             ORDER_TYPE = "";

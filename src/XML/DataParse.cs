@@ -302,10 +302,10 @@ namespace QUABETO.ComLib.XML
                     float flo;
                     switch (property.PropertyType.FullName)
                     {
-                        case "System.Int32":
+                        case SystemTypeString.INT32:
                             property.SetValue(entityProxy, int.Parse(node.InnerText), null);
                             break;
-                        case "System.Double":
+                        case SystemTypeString.DOUBLE:
                             dou = 0;
                             if (decPointTest.ToString().Equals("1,11"))
                                 dou = double.Parse(node.InnerText.Replace(".", ","));
@@ -313,7 +313,7 @@ namespace QUABETO.ComLib.XML
                                 dou = double.Parse(node.InnerText);
                             property.SetValue(entityProxy, dou, null);
                             break;
-                        case "System.Single":
+                        case SystemTypeString.FLOAT:
                             flo = 0;
                             if (decPointTest.ToString().Equals("1,11"))
                                 flo = float.Parse(node.InnerText.Replace(".", ","));
@@ -321,7 +321,7 @@ namespace QUABETO.ComLib.XML
                                 flo = float.Parse(node.InnerText);
                             property.SetValue(entityProxy, flo, null);
                             break;
-                        case "System.Decimal":
+                        case SystemTypeString.DECIMAL:
                             dec = 0;
                             if (decPointTest.ToString().Equals("1,11"))
                                 dec = decimal.Parse(node.InnerText.Replace(".", ","));
@@ -329,16 +329,16 @@ namespace QUABETO.ComLib.XML
                                 dec = decimal.Parse(node.InnerText);
                             property.SetValue(entityProxy, dec, null);
                             break;
-                        case "System.String":
+                        case SystemTypeString.STRING:
                             if (convertUnicodeFromUTF8)
                                 property.SetValue(entityProxy, ConvertUtil.UTF8ToUnicode(node.InnerText).Trim(), null);
                             else
                                 property.SetValue(entityProxy, node.InnerText.Trim(), null);
                             break;
-                        case "System.DateTime":
+                        case SystemTypeString.DATETIME:
                             property.SetValue(entityProxy, DateTime.Parse(node.InnerText.Trim()), null);
                             break;
-                        case "System.Boolean":
+                        case SystemTypeString.BOOL:
                             property.SetValue(entityProxy, bool.Parse(node.InnerText.Trim()), null);
                             break;
                         default:
@@ -365,13 +365,13 @@ namespace QUABETO.ComLib.XML
                     float flo;
                     switch (property.PropertyType.FullName)
                     {
-                        case "System.Int32":
+                        case SystemTypeString.INT32:
                             property.SetValue(entityProxy, NumberUtil.TryParseInt(row[property.Name].ToString(),0), null);
                             break;
-                        case "System.Int64":
+                        case SystemTypeString.INT64:
                             property.SetValue(entityProxy, long.Parse(row[property.Name].ToString()), null);
                             break;
-                        case "System.Double":
+                        case SystemTypeString.DOUBLE:
                             dou = 0;
                             if (decPointTest.ToString().Equals("1,11"))
                                 dou = NumberUtil.TryParseDouble(row[property.Name].ToString().Replace(".", ","), 0);
@@ -379,7 +379,7 @@ namespace QUABETO.ComLib.XML
                                 dou = NumberUtil.TryParseDouble(row[property.Name].ToString(), 0);
                             property.SetValue(entityProxy, dou, null);
                             break;
-                        case "System.Single":
+                        case SystemTypeString.FLOAT:
                             flo = 0;
                             if (decPointTest.ToString().Equals("1,11"))
                                 flo = NumberUtil.TryParseFloat(row[property.Name].ToString().Replace(".", ","), 0);
@@ -387,7 +387,7 @@ namespace QUABETO.ComLib.XML
                                 flo = NumberUtil.TryParseFloat(row[property.Name].ToString(), 0);
                             property.SetValue(entityProxy, flo, null);
                             break;
-                        case "System.Decimal":
+                        case SystemTypeString.DECIMAL:
                             dec = 0;
                             if (decPointTest.ToString().Equals("1,11"))
                                 dec = NumberUtil.TryParseDecimal(row[property.Name].ToString().Replace(".", ","), decimal.Zero);
@@ -395,13 +395,13 @@ namespace QUABETO.ComLib.XML
                                 dec = NumberUtil.TryParseDecimal(row[property.Name].ToString(), decimal.Zero);
                             property.SetValue(entityProxy, dec, null);
                             break;
-                        case "System.String":                            
+                        case SystemTypeString.STRING:                            
                             property.SetValue(entityProxy, row[property.Name].ToString().Trim(), null);
                             break;
-                        case "System.DateTime":                            
+                        case SystemTypeString.DATETIME:                            
                             property.SetValue(entityProxy, DateTime.Parse(row[property.Name].ToString().Trim()), null);
                             break;
-                        case "System.Boolean":
+                        case SystemTypeString.BOOL:
                             property.SetValue(entityProxy, bool.Parse(row[property.Name].ToString()), null);
                             break;
                         default:
@@ -672,48 +672,48 @@ namespace QUABETO.ComLib.XML
                  
                 switch (property.PropertyType.FullName)
                 {
-                    case "System.Int32":
+                    case SystemTypeString.INT32:
                         if (int.Parse((property.GetValue(item, null) + "") ?? "") > 0)
                         {
                             builder.AppendLine(operatorPattern + "[" + property.Name + "]=" + property.GetValue(item, null));
-                            operatorPattern = " AND ";
+                            operatorPattern = SQLOPERATORS.AND;
                         }
                         break;
-                    case "System.Double":
-                    case "System.Single":
+                    case SystemTypeString.DOUBLE:
+                    case SystemTypeString.FLOAT:
                         if (double.Parse((property.GetValue(item, null) + "") ?? "") > 0)
                         {
                             builder.AppendLine(operatorPattern + "[" + property.Name + "]=" + property.GetValue(item, null));
-                            operatorPattern = " AND ";
+                            operatorPattern = SQLOPERATORS.AND;
                         }
                         break;
-                    case "System.Decimal":
+                    case SystemTypeString.DECIMAL:
                         if (decimal.Parse((property.GetValue(item, null) + "") ?? "") > decimal.Zero)
                         {
                             builder.AppendLine(operatorPattern + "[" + property.Name + "]=" + property.GetValue(item, null));
-                            operatorPattern = " AND ";
+                            operatorPattern = SQLOPERATORS.AND;
                         }
                         break;
 
-                    case "System.String":
+                    case SystemTypeString.STRING:
                         builder.AppendLine(operatorPattern + "[" + property.Name + "]=N'" + (property.GetValue(item, null) + "" ?? "").Replace("'", "''") + "'");
-                        operatorPattern = " AND ";
+                        operatorPattern = SQLOPERATORS.AND;
                         break;
-                    case "System.Boolean":
+                    case SystemTypeString.BOOL:
                         builder.AppendLine(operatorPattern + "[" + property.Name + "]=" + ((bool)property.GetValue(item, null) ? "1" : "0"));
-                        operatorPattern = " AND ";
+                        operatorPattern = SQLOPERATORS.AND;
                         break;
-                    case "System.DateTime":
+                    case SystemTypeString.DATETIME:
                         DateTime dateTimeVal = (DateTime)property.GetValue(item, null);
                         if (dateTimeVal > DateTime.MinValue)
                         {
                             builder.AppendLine(operatorPattern + "[" + property.Name + "]='" + QUABETO.ComLib.DateTime.DateTimeConvert.GetDate(dateTimeVal, "yyyyMMdd") + "'");
-                            operatorPattern = " AND ";
+                            operatorPattern = SQLOPERATORS.AND;
                         }
                         break;
                     default:
                         builder.AppendLine(operatorPattern + "[" + property.Name + "]=" + property.GetValue(item, null));
-                        operatorPattern = " AND ";
+                        operatorPattern = SQLOPERATORS.AND;
                         break;
                 }
             }
@@ -899,7 +899,7 @@ namespace QUABETO.ComLib.XML
                     string strVal = (propInfo.GetValue(item, null) + "" ?? "").Trim().Replace("'", "''");
                     if (!string.IsNullOrEmpty(strVal))
                     {
-                        string[] arrVal = strVal.Split(new string[] { "$@$" }, StringSplitOptions.None);
+                        string[] arrVal = strVal.Split(new string[] { SQLMULTIORDELIMITED.VALUE }, StringSplitOptions.None);
                         foreach (string val in arrVal)
                         {
                             if (!string.IsNullOrEmpty(val))
@@ -999,7 +999,7 @@ namespace QUABETO.ComLib.XML
 
                 switch (properties[i].PropertyType.FullName)
                 {
-                    case "System.String":
+                    case SystemTypeString.STRING:
                         operators = GetOperators(operators, properties[i].Name, (properties[i].GetValue(item, null) + "") ?? "", ref alreadyAdded);
                         if (alreadyAdded) continue;
 
@@ -1144,11 +1144,11 @@ namespace QUABETO.ComLib.XML
                         #endregion
 
                         break;
-                    case "System.Int32":
-                    case "System.Int64":
-                    case "System.Single":
-                    case "System.Double":
-                    case "System.Decimal":
+                    case SystemTypeString.INT32:
+                    case SystemTypeString.INT64:
+                    case SystemTypeString.FLOAT:
+                    case SystemTypeString.DOUBLE:
+                    case SystemTypeString.DECIMAL:
                         try
                         {
                             if (NumberUtil.TryParseDecimal((properties[i].GetValue(item, null) + "") ?? "", decimal.Zero) > decimal.MinusOne)
@@ -1162,7 +1162,7 @@ namespace QUABETO.ComLib.XML
                         }
                         catch { }
                         break;
-                    case "System.DateTime":
+                    case SystemTypeString.DATETIME:
                         try
                         {
                             DateTime dateTimeVal = (DateTime)properties[i].GetValue(item, null);
@@ -1391,8 +1391,8 @@ namespace QUABETO.ComLib.XML
             int searchCondition4 = 0;
             int searchCondition5 = 0;
             string operatorTemp = "";
-            string operatorPattern = " AND ";
-            string searchTypePattern = " = ";
+            string operatorPattern = SQLOPERATORS.AND;
+            string searchTypePattern = SQLSEARCHTYPES.EQUAL;
             string searchType0Pattern = "";
             string orderPattern = "";
             string orderTypePattern = "";
@@ -1402,7 +1402,7 @@ namespace QUABETO.ComLib.XML
 
                 switch (properties[i].PropertyType.FullName)
                 {
-                    case "System.String":
+                    case SystemTypeString.STRING:
                         #region Search condition
                         if (properties[i].Name.Equals("OPERATOR"))
                         {
@@ -1508,7 +1508,7 @@ namespace QUABETO.ComLib.XML
                         }
                         #endregion
                         break;
-                    case "System.Int32":
+                    case SystemTypeString.INT32:
                         try
                         {
                             if (int.Parse((properties[i].GetValue(item, null) + "") ?? "") > -1)
@@ -1527,7 +1527,7 @@ namespace QUABETO.ComLib.XML
                         }
                         catch { }
                         break;
-                    case "System.Decimal":
+                    case SystemTypeString.DECIMAL:
                         try
                         {
                             if (decimal.Parse((properties[i].GetValue(item, null) + "") ?? "") > decimal.MinusOne)
@@ -1539,7 +1539,7 @@ namespace QUABETO.ComLib.XML
                         catch
                         { }
                         break;
-                    case "System.Single":
+                    case SystemTypeString.FLOAT:
                         try
                         {
                             if (float.Parse((properties[i].GetValue(item, null) + "") ?? "") > -1f)
@@ -1551,7 +1551,7 @@ namespace QUABETO.ComLib.XML
                         catch
                         { }
                         break;
-                    case "System.Double":
+                    case SystemTypeString.DOUBLE:
                         try
                         {
                             if (double.Parse((properties[i].GetValue(item, null) + "") ?? "") > -1)
@@ -1563,7 +1563,7 @@ namespace QUABETO.ComLib.XML
                         catch
                         { }
                         break;
-                    case "System.Int64":
+                    case SystemTypeString.INT64:
                         try
                         {
                             if (long.Parse((properties[i].GetValue(item, null) + "") ?? "") > -1)
@@ -1575,7 +1575,7 @@ namespace QUABETO.ComLib.XML
                         catch
                         { }
                         break;
-                    case "System.DateTime":
+                    case SystemTypeString.DATETIME:
                         #region Search Conditio
                         try
                         {
