@@ -478,7 +478,7 @@ namespace QUABETO.ComLib.XML
             sbCols.AppendLine("INSERT INTO " + item.ToString() + " (");
             sbVals.AppendLine(" VALUES(");
             string topPattern = "_STRVAL";
-            string partern = "";
+            string separator = "";
             decimal decPointTest = decimal.Parse("1,11");
             foreach (PropertyInfo property in properties)
             {
@@ -489,7 +489,7 @@ namespace QUABETO.ComLib.XML
                     continue;
                 }
 
-                sbCols.AppendLine(partern + "[" + property.Name + "]");
+                sbCols.AppendLine(separator + "[" + property.Name + "]");
                 if (property.PropertyType.FullName.Equals(typeof(string).ToString()))
                 {
                     if (property.Name.ToUpper().Equals("CREATE_DATE")
@@ -503,11 +503,11 @@ namespace QUABETO.ComLib.XML
                         string strDate = (property.GetValue(item, null) + "" ?? "");
 
                         if (string.IsNullOrEmpty(strDate)) strDate = QUABETO.ComLib.DateTime.DateTimeConvert.GetDate(DateTime.Now,"yyyyMMddHHmmss");
-                        sbVals.AppendLine(partern + "N'" + strDate + "'");
+                        sbVals.AppendLine(separator + "N'" + strDate + "'");
                     }
                     else
                     {
-                        sbVals.AppendLine(partern + "N'" + (property.GetValue(item, null) + "" ?? "").Replace("'", "''").Trim() + "'");
+                        sbVals.AppendLine(separator + "N'" + (property.GetValue(item, null) + "" ?? "").Replace("'", "''").Trim() + "'");
                     }
                 }
                 else if (property.PropertyType.FullName.Equals(typeof(decimal).ToString())
@@ -516,25 +516,25 @@ namespace QUABETO.ComLib.XML
                     )
                 {
                     if (decPointTest.ToString().Equals("1,11"))
-                        sbVals.AppendLine(partern + NumberUtil.TryParseDecimal(property.GetValue(item, null) + "" ?? "", decimal.Zero).ToString().Replace(",", "."));
+                        sbVals.AppendLine(separator + NumberUtil.TryParseDecimal(property.GetValue(item, null) + "" ?? "", decimal.Zero).ToString().Replace(",", "."));
                     else
-                        sbVals.AppendLine(partern + NumberUtil.TryParseDecimal(property.GetValue(item, null) + "" ?? "", decimal.Zero).ToString());
+                        sbVals.AppendLine(separator + NumberUtil.TryParseDecimal(property.GetValue(item, null) + "" ?? "", decimal.Zero).ToString());
                 }
                 else if (property.PropertyType.FullName.Equals(typeof(DateTime).ToString()))
                 {
                     DateTime dateTimeVal = (DateTime)property.GetValue(item, null);
-                    sbVals.AppendLine(partern + "'" + dateTimeVal.Year + dateTimeVal.Month.ToString("00") + dateTimeVal.Day.ToString("00") + "'");
+                    sbVals.AppendLine(separator + "'" + dateTimeVal.Year + dateTimeVal.Month.ToString("00") + dateTimeVal.Day.ToString("00") + "'");
                 }
                 else if (property.PropertyType.FullName.Equals(typeof(bool).ToString()))
                 {
                     bool val = (bool)property.GetValue(item, null);
-                    sbVals.AppendLine(partern + (val ? "1" : "0"));
+                    sbVals.AppendLine(separator + (val ? "1" : "0"));
                 }
                 else if (property.Name.IndexOf(topPattern) < 0)
                 {
-                    sbVals.AppendLine(partern + property.GetValue(item, null));
+                    sbVals.AppendLine(separator + property.GetValue(item, null));
                 }
-                partern = ",";
+                separator = ",";
             }
             sbCols.AppendLine(")");
           
@@ -568,7 +568,7 @@ namespace QUABETO.ComLib.XML
             PropertyInfo[] properties = item.GetType().GetProperties();
             StringBuilder builder = new StringBuilder();
             builder.AppendLine("UPDATE " + item.ToString() + " SET ");
-            string partern = "";
+            string separator = "";
             string topPattern = "_STRVAL";
             decimal decPointTest = decimal.Parse("1,11");
 
@@ -585,7 +585,7 @@ namespace QUABETO.ComLib.XML
                     if (property.PropertyType.FullName.Equals(typeof(string).ToString())
                         && property.Name.IndexOf(topPattern) < 0)
                     {
-                        builder.AppendLine(partern + "[" + property.Name + "]=N'" + (property.GetValue(item, null) + "" ?? "").Replace("'", "''") + "'");
+                        builder.AppendLine(separator + "[" + property.Name + "]=N'" + (property.GetValue(item, null) + "" ?? "").Replace("'", "''") + "'");
                     }
                     else if (property.PropertyType.FullName.Equals(typeof(decimal).ToString())
                     || property.PropertyType.FullName.Equals(typeof(float).ToString())
@@ -593,26 +593,26 @@ namespace QUABETO.ComLib.XML
                     )
                     {
                         if (decPointTest.ToString().Equals("1,11"))
-                            builder.AppendLine(partern + "[" + property.Name + "]=" + decimal.Parse(property.GetValue(item, null) + "" ?? "").ToString().Replace(",", "."));
+                            builder.AppendLine(separator + "[" + property.Name + "]=" + decimal.Parse(property.GetValue(item, null) + "" ?? "").ToString().Replace(",", "."));
                         else
-                            builder.AppendLine(partern + "[" + property.Name + "]=" + decimal.Parse(property.GetValue(item, null) + "" ?? "").ToString());
+                            builder.AppendLine(separator + "[" + property.Name + "]=" + decimal.Parse(property.GetValue(item, null) + "" ?? "").ToString());
                     }
                     else if (property.PropertyType.FullName.Equals(typeof(DateTime).ToString()))
                     {
                         DateTime dateTimeVal = (DateTime)property.GetValue(item, null);
-                        builder.AppendLine(partern + "[" + property.Name + "]='" + dateTimeVal.Year + dateTimeVal.Month.ToString("00") + dateTimeVal.Day.ToString("00") + "'");
+                        builder.AppendLine(separator + "[" + property.Name + "]='" + dateTimeVal.Year + dateTimeVal.Month.ToString("00") + dateTimeVal.Day.ToString("00") + "'");
                     }
                     else if (property.PropertyType.FullName.Equals(typeof(bool).ToString()))
                     {
                         bool val = (bool)property.GetValue(item, null);
-                        builder.AppendLine(partern + "[" + property.Name + "]=" + (val ? "1" : "0"));
+                        builder.AppendLine(separator + "[" + property.Name + "]=" + (val ? "1" : "0"));
                     }
                     else if (property.Name.IndexOf(topPattern) < 0)
                     {
-                        builder.AppendLine(partern + "[" + property.Name + "]=" + property.GetValue(item, null));
+                        builder.AppendLine(separator + "[" + property.Name + "]=" + property.GetValue(item, null));
                     }
 
-                    partern = ",";
+                    separator = ",";
                 }
                 else
                 {
@@ -622,7 +622,7 @@ namespace QUABETO.ComLib.XML
                         if (property.PropertyType.FullName.Equals(typeof(string).ToString())
                         && property.Name.IndexOf(topPattern) < 0)
                         {
-                            builder.AppendLine(partern + "[" + property.Name + "]=N'" + (property.GetValue(item, null) + "" ?? "").Replace("'", "''") + "'");
+                            builder.AppendLine(separator + "[" + property.Name + "]=N'" + (property.GetValue(item, null) + "" ?? "").Replace("'", "''") + "'");
                         }
                         else if (property.PropertyType.FullName.Equals(typeof(decimal).ToString())
                         || property.PropertyType.FullName.Equals(typeof(float).ToString())
@@ -630,25 +630,25 @@ namespace QUABETO.ComLib.XML
                         )
                         {
                             if (decPointTest.ToString().Equals("1,11"))
-                                builder.AppendLine(partern + "[" + property.Name + "]=" + NumberUtil.TryParseDecimal(property.GetValue(item, null) + "" ?? "", decimal.Zero).ToString().Replace(",", "."));
+                                builder.AppendLine(separator + "[" + property.Name + "]=" + NumberUtil.TryParseDecimal(property.GetValue(item, null) + "" ?? "", decimal.Zero).ToString().Replace(",", "."));
                             else
-                                builder.AppendLine(partern + "[" + property.Name + "]=" + NumberUtil.TryParseDecimal(property.GetValue(item, null) + "" ?? "", decimal.Zero).ToString());
+                                builder.AppendLine(separator + "[" + property.Name + "]=" + NumberUtil.TryParseDecimal(property.GetValue(item, null) + "" ?? "", decimal.Zero).ToString());
                         }
                         else if (property.PropertyType.FullName.Equals(typeof(DateTime).ToString()))
                         {
                             DateTime dateTimeVal = (DateTime)property.GetValue(item, null);
-                            builder.AppendLine(partern + "[" + property.Name + "]='" + dateTimeVal.Year + dateTimeVal.Month.ToString("00") + dateTimeVal.Day.ToString("00") + "'");
+                            builder.AppendLine(separator + "[" + property.Name + "]='" + dateTimeVal.Year + dateTimeVal.Month.ToString("00") + dateTimeVal.Day.ToString("00") + "'");
                         }
                         else if (property.PropertyType.FullName.Equals(typeof(bool).ToString()))
                         {
                             bool val = (bool)property.GetValue(item, null);
-                            builder.AppendLine(partern + "[" + property.Name + "]=" + (val ? "1" : "0"));
+                            builder.AppendLine(separator + "[" + property.Name + "]=" + (val ? "1" : "0"));
                         }
                         else if (property.Name.IndexOf(topPattern) < 0)
                         {
-                            builder.AppendLine(partern + "[" + property.Name + "]=" + property.GetValue(item, null));
+                            builder.AppendLine(separator + "[" + property.Name + "]=" + property.GetValue(item, null));
                         }
-                        partern = ",";
+                        separator = ",";
                     }
                 }
             }
@@ -769,19 +769,19 @@ namespace QUABETO.ComLib.XML
             (List<From2> lstF2_BW_TEL, PropertyInfo propInfo, T item, string subFix, string sqlString)
         {
             string fieldName = propInfo.Name.Substring(0, propInfo.Name.LastIndexOf(subFix));
-            int ccTemp = 0;
+            int nMatched = 0;
             foreach (From2 f2 in lstF2_BW_TEL)
             {
                 if (f2.FIELDNAME.Equals(fieldName))
                 {
                     f2.SQLSTRING = f2.SQLSTRING.Replace("{" + subFix + "_VAL}", ((propInfo.GetValue(item, null) + "") ?? "").Replace("'", "''"));
                     f2.COUNT++;
-                    ccTemp++;
+                    nMatched++;
                     break;
                 }
             }
 
-            if (ccTemp == 0)
+            if (nMatched == 0)
             {
                 From2 f2 = new From2();
                 f2.FIELDNAME = fieldName;
@@ -929,18 +929,18 @@ namespace QUABETO.ComLib.XML
             StringBuilder builder = new StringBuilder();
             Operators operators = new Operators();
             builder.AppendLine(" WHERE ");
-            string[] arrF2 = new string[] { "_OR_SEARCH", "_AND_SEARCH" };
-            string[] arrSql = new string[]{" {OR_SEARCH} ([{FIELD_NAME}] {SEARCH_TYPE} N'{_OR_SEARCH_VAL}') "
+            string[] arrSearchSuffixes = new string[] { "_OR_SEARCH", "_AND_SEARCH" };
+            string[] arrSearchSql = new string[]{" {OR_SEARCH} ([{FIELD_NAME}] {SEARCH_TYPE} N'{_OR_SEARCH_VAL}') "
                                         ," {AND_SEARCH} ([{FIELD_NAME}] {SEARCH_TYPE} N'{_AND_SEARCH_VAL}') "};
             string[] arrFreeTextSQLStr = new string[]{" INNER JOIN FREETEXTTABLE({TABLE_NAME},( [{FIELD_NAME_0},] [{FIELD_NAME_1},] [{FIELD_NAME_2}]), N'{_OR_SEARCH_VAL}') FT ON T.ID = FT.[Key] "
                                         ," INNER JOIN FREETEXTTABLE({TABLE_NAME}, ( [{FIELD_NAME_0},] [{FIELD_NAME_1},] [{FIELD_NAME_2}]) , N'{_AND_SEARCH_VAL}') FT ON T.ID = FT.[Key] "};
 
-            string[] arrF2_1 = new string[] { "_OR", "_AND" };
-            string[] arrSql1 = new string[]{" {OR_SEARCH} ([{FIELD_NAME}] {SEARCH_TYPE} N'{_OR_VAL}') "
+            string[] arrOrAndSuffixes = new string[] { "_OR", "_AND" };
+            string[] arrOrAndSql = new string[]{" {OR_SEARCH} ([{FIELD_NAME}] {SEARCH_TYPE} N'{_OR_VAL}') "
                                         ," {AND_SEARCH} ([{FIELD_NAME}] {SEARCH_TYPE} N'{_AND_VAL}') "};
 
-            string[] arrF3 = new string[] { "_LESS_EQUAL", "_LESS", "_MORE_EQUAL", "_MORE", "_NOT_IN", "_IN", "_NOT" };
-            string[] arrSql2 = new string[] {" ([{FIELD_NAME}] <= N'{_LESS_EQUAL_VAL}') "
+            string[] arrCompareSuffixes = new string[] { "_LESS_EQUAL", "_LESS", "_MORE_EQUAL", "_MORE", "_NOT_IN", "_IN", "_NOT" };
+            string[] arrCompareSql = new string[] {" ([{FIELD_NAME}] <= N'{_LESS_EQUAL_VAL}') "
                                         ," ([{FIELD_NAME}] < N'{_LESS_VAL}') "
                                         ," ([{FIELD_NAME}] >= N'{_MORE_EQUAL_VAL}') "
                                         ," ([{FIELD_NAME}] > N'{_MORE_VAL}') "
@@ -949,19 +949,19 @@ namespace QUABETO.ComLib.XML
             ," ([{FIELD_NAME}] != ({_NOT_VAL})) "
         };
 
-            string[] arrF4 = new string[]{ "","_FR0", "_TO0", "_BW0", "_BW1", "_BW2"
+            string[] arrRangeSuffixes = new string[]{ "","_FR0", "_TO0", "_BW0", "_BW1", "_BW2"
                                            ,"_TEL0","_TEL1","_TEL2"
                                            ,"_OR0","_OR1"
                                             ,"_ORF0","_ORT0"};
 
-            string[] arrSql3 = new string[]{" ([{FIELD_NAME}] BETWEEN '{_FR0_VAL}' AND '{_TO0_VAL}') "
+            string[] arrRangeSql = new string[]{" ([{FIELD_NAME}] BETWEEN '{_FR0_VAL}' AND '{_TO0_VAL}') "
                                             ," ('{_BW0_VAL}' BETWEEN {_BW1_VAL} AND {_BW2_VAL}) "
                                             ," ({_TEL1_VAL} {SEARCH_TYPE} '{SEARCH_TYPE_0}{_TEL0_VAL}{SEARCH_TYPE_0}' OR {_TEL2_VAL} {SEARCH_TYPE} '{SEARCH_TYPE_0}{_TEL0_VAL}{SEARCH_TYPE_0}') "
                                             ," (({_OR0_VAL} BETWEEN '{_ORF0_VAL}' AND '{_ORT0_VAL}') OR ({_OR1_VAL} BETWEEN '{_ORF0_VAL}' AND '{_ORT0_VAL}')) "
                                         ," (({_OR0_VAL} BETWEEN '{_ORF0_VAL}' AND '{_ORT0_VAL}') OR ({_OR1_VAL} BETWEEN '{_ORF0_VAL}' AND '{_ORT0_VAL}')) "};
 
-            string[] arrF5 = new string[]{"_IS_EMPTY", "_NOT_EMPTY", "_IS_NULL", "_NOT_NULL", "_IS_NULL_OR_EMPTY", "_NOT_NULL_OR_EMPTY"};
-            string[] arrSql4 = new string[]{ " ([{FIELD_NAME}] = '') "
+            string[] arrEmptySuffixes = new string[]{"_IS_EMPTY", "_NOT_EMPTY", "_IS_NULL", "_NOT_NULL", "_IS_NULL_OR_EMPTY", "_NOT_NULL_OR_EMPTY"};
+            string[] arrEmptySql = new string[]{ " ([{FIELD_NAME}] = '') "
                                                    , " ([{FIELD_NAME}] != '') "
                                              , " ([{FIELD_NAME}] IS NULL) "
                                              , " ([{FIELD_NAME}] IS NOT NULL) "
@@ -969,8 +969,8 @@ namespace QUABETO.ComLib.XML
                                              , " ([{FIELD_NAME}] IS NOT NULL AND [{FIELD_NAME}] != '') "
         };
 
-            string[] arrF6 = new string[] { "_MULTI_OR" };
-            string[] arrSql6 = new string[]{" ([{FIELD_NAME}] {SEARCH_TYPE} N'{_MULTI_OR_VAL}') "
+            string[] arrMultiOrSuffixes = new string[] { "_MULTI_OR" };
+            string[] arrMultiOrSql = new string[]{" ([{FIELD_NAME}] {SEARCH_TYPE} N'{_MULTI_OR_VAL}') "
         };
 
             string operatorTemp = "";
@@ -981,15 +981,14 @@ namespace QUABETO.ComLib.XML
             List<From2> lstAndF2 = new List<From2>();
             List<From2> lstMultiOrFieldF2 = new List<From2>();
             //Condition for search that not every include key before it or after it
-            List<From2> lstPattern0 = new List<From2>();
-            List<From2> lstPattern1 = new List<From2>();
-            List<From2> lstPattern2 = new List<From2>();
+            List<From2> lstOrAnd = new List<From2>();
+            List<From2> lstRange = new List<From2>();
+            List<From2> lstEmpty = new List<From2>();
 
             bool alreadyAdded = false;
             bool preferenceOrTable = true;
-            int ccTempF = 0;
+            int nSuffixEnd = 0;
             int idxOfF = -1;
-            int LOGSQL = QUABETO.ComLib.Config.ConfigReader.ReadInt("write_sql_log", 0);
             decimal decPointTest = decimal.Parse("1,11");
 
             for (int i = 0; i < properties.Length; i++)
@@ -1004,28 +1003,28 @@ namespace QUABETO.ComLib.XML
                         if (alreadyAdded) continue;
 
                         #region Month Implement - OR - AND
-                        for (int j = 0; j < arrF2.Length; j++)
+                        for (int j = 0; j < arrSearchSuffixes.Length; j++)
                         {
-                            ccTempF = 0;
+                            nSuffixEnd = 0;
                             idxOfF = -1;
-                            idxOfF = properties[i].Name.LastIndexOf(arrF2[j]);
+                            idxOfF = properties[i].Name.LastIndexOf(arrSearchSuffixes[j]);
 
-                            ccTempF = arrF2[j].Length + (idxOfF > 0 ? idxOfF : 0);
+                            nSuffixEnd = arrSearchSuffixes[j].Length + (idxOfF > 0 ? idxOfF : 0);
 
                             if (idxOfF > 0
-                                && properties[i].Name.Length == ccTempF
+                                && properties[i].Name.Length == nSuffixEnd
                                 )
                             {
                                 string searchKeyTemp = ((properties[i].GetValue(item, null) + "") ?? "").Replace("%", "").Trim();
                                 if (QUABETO.ComLib.Config.ConfigReader.ReadInt("search_fulltext", 0) == 1 && searchKeyTemp.Split(' ').Length > 1)
                                 {
                                     preferenceOrTable = true;
-                                    lstOrFtF2 = GetF2_BW_TEL(lstOrFtF2, properties[i], item, arrF2[j], arrFreeTextSQLStr[j]);
+                                    lstOrFtF2 = GetF2_BW_TEL(lstOrFtF2, properties[i], item, arrSearchSuffixes[j], arrFreeTextSQLStr[j]);
                                 }
                                 else
                                 {
                                     preferenceOrTable = false;
-                                    lstOrF2 = GetF2_BW_TEL(lstOrF2, properties[i], item, arrF2[j], arrSql[j]);
+                                    lstOrF2 = GetF2_BW_TEL(lstOrF2, properties[i], item, arrSearchSuffixes[j], arrSearchSql[j]);
                                 }
                                 alreadyAdded = true;
                                 break;
@@ -1036,15 +1035,15 @@ namespace QUABETO.ComLib.XML
 
                         #region Month Implement - OR - AND  with mutli words for search each other without relation
 
-                        for (int j = 0; j < arrF6.Length; j++)
+                        for (int j = 0; j < arrMultiOrSuffixes.Length; j++)
                         {
-                            idxOfF = properties[i].Name.LastIndexOf(arrF6[j]);
-                            ccTempF = arrF6[j].Length + (idxOfF > 0 ? idxOfF : 0);
+                            idxOfF = properties[i].Name.LastIndexOf(arrMultiOrSuffixes[j]);
+                            nSuffixEnd = arrMultiOrSuffixes[j].Length + (idxOfF > 0 ? idxOfF : 0);
                             if (idxOfF > 0
-                               && properties[i].Name.Length == ccTempF
+                               && properties[i].Name.Length == nSuffixEnd
                                )
                             {
-                                lstMultiOrFieldF2 = GetF2_BW_TEL(lstMultiOrFieldF2, properties[i], item, arrF6[j], arrSql6[j]);
+                                lstMultiOrFieldF2 = GetF2_BW_TEL(lstMultiOrFieldF2, properties[i], item, arrMultiOrSuffixes[j], arrMultiOrSql[j]);
                                 alreadyAdded = true;
                                 break;
                             }
@@ -1052,15 +1051,15 @@ namespace QUABETO.ComLib.XML
 
                         if (alreadyAdded) continue;
 
-                        for (int j = 0; j < arrF2.Length; j++)
+                        for (int j = 0; j < arrSearchSuffixes.Length; j++)
                         {
-                            idxOfF = properties[i].Name.LastIndexOf(arrF2_1[j]);
-                            ccTempF = arrF2_1[j].Length + (idxOfF > 0 ? idxOfF : 0);
+                            idxOfF = properties[i].Name.LastIndexOf(arrOrAndSuffixes[j]);
+                            nSuffixEnd = arrOrAndSuffixes[j].Length + (idxOfF > 0 ? idxOfF : 0);
                             if (idxOfF > 0
-                               && properties[i].Name.Length == ccTempF
+                               && properties[i].Name.Length == nSuffixEnd
                                )
                             {
-                                lstPattern0 = GetF2_BW_TEL(lstPattern0, properties[i], item, arrF2_1[j], arrSql1[j]);
+                                lstOrAnd = GetF2_BW_TEL(lstOrAnd, properties[i], item, arrOrAndSuffixes[j], arrOrAndSql[j]);
                                 alreadyAdded = true;
                                 break;
                             }
@@ -1069,17 +1068,17 @@ namespace QUABETO.ComLib.XML
                         #endregion
 
                         #region Month Implement loop some fields for check >,<,>=,<=,IN,NOT IN,!=
-                        for (int j = 0; j < arrF3.Length; j++)
+                        for (int j = 0; j < arrCompareSuffixes.Length; j++)
                         {
-                            idxOfF = properties[i].Name.LastIndexOf(arrF3[j]);
+                            idxOfF = properties[i].Name.LastIndexOf(arrCompareSuffixes[j]);
 
-                            ccTempF = arrF3[j].Length + (idxOfF > 0 ? idxOfF : 0);
+                            nSuffixEnd = arrCompareSuffixes[j].Length + (idxOfF > 0 ? idxOfF : 0);
 
                             if (idxOfF > 0
-                                && properties[i].Name.Length == ccTempF
+                                && properties[i].Name.Length == nSuffixEnd
                                 )
                             {
-                                lstAndF2 = GetF2_BW_TEL(lstAndF2, properties[i], item, arrF3[j], arrSql2[j]);
+                                lstAndF2 = GetF2_BW_TEL(lstAndF2, properties[i], item, arrCompareSuffixes[j], arrCompareSql[j]);
                                 alreadyAdded = true;
                                 break;
                             }
@@ -1087,34 +1086,34 @@ namespace QUABETO.ComLib.XML
                         #endregion
 
                         #region Month Implement loop some fields for check some values, like from,to, between
-                        for (int j = 0; j < arrF5.Length; j++)
+                        for (int j = 0; j < arrEmptySuffixes.Length; j++)
                         {
-                            idxOfF = properties[i].Name.LastIndexOf(arrF5[j]);
+                            idxOfF = properties[i].Name.LastIndexOf(arrEmptySuffixes[j]);
 
-                            ccTempF = arrF5[j].Length + (idxOfF > 0 ? idxOfF : 0);
+                            nSuffixEnd = arrEmptySuffixes[j].Length + (idxOfF > 0 ? idxOfF : 0);
 
                             if (idxOfF > 0
-                                && properties[i].Name.Length == ccTempF
+                                && properties[i].Name.Length == nSuffixEnd
                                 )
                             {
-                                lstPattern2 = GetF2_BW_TEL(lstPattern2, properties[i], item, arrF5[j], arrSql4[j]);
+                                lstEmpty = GetF2_BW_TEL(lstEmpty, properties[i], item, arrEmptySuffixes[j], arrEmptySql[j]);
                                 alreadyAdded = true;
                                 break;
                             }
                         }
                         if (alreadyAdded) continue;
 
-                        for (int j = 1; j < arrF4.Length; j++)
+                        for (int j = 1; j < arrRangeSuffixes.Length; j++)
                         {
-                            idxOfF = properties[i].Name.LastIndexOf(arrF4[j]);
+                            idxOfF = properties[i].Name.LastIndexOf(arrRangeSuffixes[j]);
 
-                            ccTempF = arrF4[j].Length + (idxOfF > 0 ? idxOfF : 0);
+                            nSuffixEnd = arrRangeSuffixes[j].Length + (idxOfF > 0 ? idxOfF : 0);
 
                             if (idxOfF > 0
-                                && properties[i].Name.Length == ccTempF
+                                && properties[i].Name.Length == nSuffixEnd
                                 )
                             {
-                                lstPattern1 = GetF2_BW_TEL(lstPattern1, properties[i], item, arrF4[j], arrSql3[j / 3]);
+                                lstRange = GetF2_BW_TEL(lstRange, properties[i], item, arrRangeSuffixes[j], arrRangeSql[j / 3]);
                                 alreadyAdded = true;
                                 break;
                             }
@@ -1214,18 +1213,18 @@ namespace QUABETO.ComLib.XML
                 }
             }
 
-            if (lstPattern2 != null && lstPattern2.Count > 0)
+            if (lstEmpty != null && lstEmpty.Count > 0)
             {
-                foreach (From2 f2 in lstPattern2)
+                foreach (From2 f2 in lstEmpty)
                 {
                     builder.Append(operatorTemp + f2.SQLSTRING);
                     operatorTemp = "{OPERTATOR}";
                 }
             }
 
-            if (lstPattern1 != null && lstPattern1.Count > 0)
+            if (lstRange != null && lstRange.Count > 0)
             {
-                foreach (From2 f2 in lstPattern1)
+                foreach (From2 f2 in lstRange)
                 {
                     if (f2.COUNT > 1)
                     {
@@ -1266,30 +1265,30 @@ namespace QUABETO.ComLib.XML
             #endregion
 
             #region Implement month search include exactlly keyword
-            if (lstPattern0 != null && lstPattern0.Count > 0)
+            if (lstOrAnd != null && lstOrAnd.Count > 0)
             {
                 string or = "";
                 string and = "";
-                string mvmntTemp = "";
+                string clauses = "";
                 string strTemp = "";
 
-                foreach (From2 f2 in lstPattern0)
+                foreach (From2 f2 in lstOrAnd)
                 {
-                    mvmntTemp += f2.SQLSTRING.Replace("{OR_SEARCH}", or).Replace("{AND_SEARCH}", and);
+                    clauses += f2.SQLSTRING.Replace("{OR_SEARCH}", or).Replace("{AND_SEARCH}", and);
                     or = " OR ";
                     and = " AND ";
                 }
 
                 strTemp = operatorTemp;
-                if (!string.IsNullOrEmpty(mvmntTemp))
+                if (!string.IsNullOrEmpty(clauses))
                 {
                     if (builder != null && builder.Length > 10)
                     {
-                        builder.Append(strTemp + "(" + mvmntTemp + ")");
+                        builder.Append(strTemp + "(" + clauses + ")");
                     }
                     else
                     {
-                        builder.Append(mvmntTemp);
+                        builder.Append(clauses);
                     }
                 }
             }
@@ -1298,12 +1297,12 @@ namespace QUABETO.ComLib.XML
             {
                 string or = "";
                 string and = "";
-                string mvmntTemp = "";
+                string clauses = "";
                 string strTemp = "";
 
                 foreach (From2 f2 in lstOrF2)
                 {
-                    mvmntTemp += f2.SQLSTRING.Replace("{OR_SEARCH}", or).Replace("{AND_SEARCH}", and);
+                    clauses += f2.SQLSTRING.Replace("{OR_SEARCH}", or).Replace("{AND_SEARCH}", and);
                     or = " OR ";
                     and = " AND ";
                 }
@@ -1313,15 +1312,15 @@ namespace QUABETO.ComLib.XML
                 else
                     strTemp = " OR ";
 
-                if (!string.IsNullOrEmpty(mvmntTemp))
+                if (!string.IsNullOrEmpty(clauses))
                 {
                     if (builder != null && builder.Length > 10)
                     {
-                        builder.Append(strTemp + "(" + mvmntTemp + ")");
+                        builder.Append(strTemp + "(" + clauses + ")");
                     }
                     else
                     {
-                        builder.Append(mvmntTemp);
+                        builder.Append(clauses);
                     }
                 }
             }
@@ -1380,16 +1379,16 @@ namespace QUABETO.ComLib.XML
             string receiptDateBW = " (RECEIPTDATE BETWEEN '{0}' AND '{1}') ";
             string deliveryDate = " (DELIVERYDATE BETWEEN '{0}' AND '{1}') ";
             string customerPhone = " (CUSTOMERPHONE {SEARCH_TYPE} '{SEARCH_TYPE_0}{0}{SEARCH_TYPE_0}' OR CUSTOMERPHONE2 {SEARCH_TYPE} '{SEARCH_TYPE_0}{1}{SEARCH_TYPE_0}') ";
-            int phone3Count = 0;
+            int customerPhoneCount = 0;
             string phoneNum = " (PHONENUMBER {SEARCH_TYPE} '{SEARCH_TYPE_0}{0}{SEARCH_TYPE_0}' OR PHONENUMBER2 {SEARCH_TYPE} '{SEARCH_TYPE_0}{1}{SEARCH_TYPE_0}') ";
             string qtyBw = " ({0} BETWEEN QTY_FROM AND QTY_TO) ";
             string apprDateBW = " ('{0}' BETWEEN APPROVED_DATE_FROM AND APPROVED_DATE_TO) ";
             string sessionTime = " ('{0}' BETWEEN START_TIME AND END_TIME) ";
             string langSql = " ([LANGUAGE]='{0}' OR [LANGUAGE]='all') ";
-            int searchCondition3 = 0;
-            int searchCondition2 = 0;
-            int searchCondition4 = 0;
-            int searchCondition5 = 0;
+            int receiptDateCount = 0;
+            int deliveryDateCount = 0;
+            int mvmntDateCount = 0;
+            int phoneNumCount = 0;
             string operatorTemp = "";
             string operatorPattern = SQLOPERATORS.AND;
             string searchTypePattern = SQLSEARCHTYPES.EQUAL;
@@ -1446,52 +1445,52 @@ namespace QUABETO.ComLib.XML
                         else if (properties[i].Name.Equals("RECEIPTFROM"))
                         {
                             receiptDateBW = receiptDateBW.Replace("{0}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            searchCondition3++;
+                            receiptDateCount++;
                         }
                         else if (properties[i].Name.Equals("RECEIPTTO"))
                         {
                             receiptDateBW = receiptDateBW.Replace("{1}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            searchCondition3++;
+                            receiptDateCount++;
                         }
                         else if (properties[i].Name.Equals("DELIVERYFROM"))
                         {
                             deliveryDate = deliveryDate.Replace("{0}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            searchCondition2++;
+                            deliveryDateCount++;
                         }
                         else if (properties[i].Name.Equals("DELIVERYTO"))
                         {
                             deliveryDate = deliveryDate.Replace("{1}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            searchCondition2++;
+                            deliveryDateCount++;
                         }
                         else if (properties[i].Name.Equals("CUSTOMERPHONE"))
                         {
                             customerPhone = customerPhone.Replace("{0}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            phone3Count++;
+                            customerPhoneCount++;
                         }
                         else if (properties[i].Name.Equals("CUSTOMERPHONE2"))
                         {
                             customerPhone = customerPhone.Replace("{1}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            phone3Count++;
+                            customerPhoneCount++;
                         }
                         else if (properties[i].Name.Equals("PHONENUMBER"))
                         {
                             phoneNum = phoneNum.Replace("{0}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            searchCondition5++;
+                            phoneNumCount++;
                         }
                         else if (properties[i].Name.Equals("PHONENUMBER2"))
                         {
                             phoneNum = phoneNum.Replace("{1}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            searchCondition5++;
+                            phoneNumCount++;
                         }
                         else if (properties[i].Name.Equals("MVMNT_DATE_FROM"))
                         {
                             mvmntDateBW = mvmntDateBW.Replace("{0}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            searchCondition4++;
+                            mvmntDateCount++;
                         }
                         else if (properties[i].Name.Equals("MVMNT_DATE_TO"))
                         {
                             mvmntDateBW = mvmntDateBW.Replace("{1}", ((properties[i].GetValue(item, null) + "") ?? "").Replace("'", "''"));
-                            searchCondition4++;
+                            mvmntDateCount++;
                         }
                         else
                         {
@@ -1620,7 +1619,7 @@ namespace QUABETO.ComLib.XML
                 operatorTemp = "";
             }
             #region Search pattern customization
-            if (searchCondition2 == 2 && searchCondition3 == 2)
+            if (deliveryDateCount == 2 && receiptDateCount == 2)
             {
                 builder.Append(operatorTemp + "(" + receiptDateBW + " OR " + deliveryDate + ")");
                 operatorTemp = "{OPERTATOR}";
@@ -1628,32 +1627,32 @@ namespace QUABETO.ComLib.XML
             else
             {
 
-                if (searchCondition3 == 2)
+                if (receiptDateCount == 2)
                 {
                     builder.Append(operatorTemp + receiptDateBW);
                     operatorTemp = "{OPERTATOR}";
                 }
 
-                if (searchCondition2 == 2)
+                if (deliveryDateCount == 2)
                 {
                     builder.Append(operatorTemp + deliveryDate);
                     operatorTemp = "{OPERTATOR}";
                 }
             }
 
-            if (phone3Count == 2)
+            if (customerPhoneCount == 2)
             {
                 builder.Append(operatorTemp + customerPhone);
                 operatorTemp = "{OPERTATOR}";
             }
 
-            if (searchCondition5 == 2)
+            if (phoneNumCount == 2)
             {
                 builder.Append(operatorTemp + phoneNum);
                 operatorTemp = "{OPERTATOR}";
             }
 
-            if (searchCondition4 == 2)
+            if (mvmntDateCount == 2)
             {
                 builder.Append(operatorTemp + mvmntDateBW);
             }
@@ -1693,9 +1692,9 @@ namespace QUABETO.ComLib.XML
             return dataTable;
         }
 
-        public static DataTable ToDataTable<T>(IList<T> data)
+        public static DataTable ToDataTable<TItem>(IList<TItem> data)
         {
-            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(typeof(T));
+            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(typeof(TItem));
             DataTable table = new DataTable();
             for (int i = 0; i < props.Count; i++)
             {
@@ -1703,7 +1702,7 @@ namespace QUABETO.ComLib.XML
                 table.Columns.Add(prop.Name, prop.PropertyType);
             }
             object[] values = new object[props.Count];
-            foreach (T item in data)
+            foreach (TItem item in data)
             {
                 for (int i = 0; i < values.Length; i++)
                 {
