@@ -1277,9 +1277,9 @@ namespace QUABETO.ComLib
                 DataSet ds = Select(string.Format(SQL_GETMAX, fieldName, obj + "", cond));
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
-                    decimal nCount = NumberUtil.TryParseDecimal(ds.Tables[0].Rows[0]["MAXVALUE"] + "", 0);
+                    decimal nMax = NumberUtil.TryParseDecimal(ds.Tables[0].Rows[0]["MAXVALUE"] + "", 0);
                     ds.Dispose();
-                    return nCount;
+                    return nMax;
                 }
                 return 0;
             }
@@ -1299,13 +1299,13 @@ namespace QUABETO.ComLib
             DataSet ds = Select(string.Format(SQL_CURRENTIDENTITY, obj + ""));
             if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
             {
-                decimal nCount = NumberUtil.TryParseDecimal(ds.Tables[0].Rows[0]["CURRENTIDENTITY"] + "", 0);
+                decimal nIdentity = NumberUtil.TryParseDecimal(ds.Tables[0].Rows[0]["CURRENTIDENTITY"] + "", 0);
                 ds.Dispose();
-                if (nCount == 1)
+                if (nIdentity == 1)
                 {
-                    return nCount + DoCount("ID", obj + "", "");
+                    return nIdentity + DoCount("ID", obj + "", "");
                 }
-                return nCount + nSeed;
+                return nIdentity + nSeed;
             }
             return nSeed;
         }

@@ -91,13 +91,12 @@ namespace QUABETO.ComLib
             SaveAll(bUpdateAll);
         }
 
-        public void Save(bool bUpdateAll, string hostAddress)
+        public void Save(bool bUpdateAll, string userAgent)
         {
-            string sUserAgent = hostAddress;
-            SaveAll(bUpdateAll, sUserAgent, true);
+            SaveAll(bUpdateAll, userAgent, true);
         }
 
-        private void SaveAll(bool bUpdateAll, string hostName = "", bool bRequired = false)
+        private void SaveAll(bool bUpdateAll, string userAgent = "", bool bRequired = false)
         {
             try
             {
@@ -110,7 +109,7 @@ namespace QUABETO.ComLib
 
                 if (bUpdateAll)
                 {
-                    if (bRequired && !CanUpdate(hostName))
+                    if (bRequired && !CanUpdate(userAgent))
                     {
                         return;
                     }
@@ -198,14 +197,14 @@ namespace QUABETO.ComLib
             return xmlString.ToString();
         }
 
-        private bool CanUpdate(string hostName)
+        private bool CanUpdate(string userAgent)
         {
-            if (string.IsNullOrEmpty(hostName))
+            if (string.IsNullOrEmpty(userAgent))
             {
                 return false;
             }
             string lstHostNotUpdate = QUABETO.ComLib.Config.ConfigReader.ReadString("overlook_robots");
-            if (!string.IsNullOrEmpty(lstHostNotUpdate) && Array.Exists(lstHostNotUpdate.ToLower().Split(','), robot => robot.Trim().Length > 0 && hostName.ToLower().IndexOf(robot.Trim()) > -1))
+            if (!string.IsNullOrEmpty(lstHostNotUpdate) && Array.Exists(lstHostNotUpdate.ToLower().Split(','), robot => robot.Trim().Length > 0 && userAgent.ToLower().IndexOf(robot.Trim()) > -1))
             {
                 return false;
             }

@@ -204,11 +204,11 @@ namespace QUABETO.ComLib
         private string CreateXml()
         {
             System.Text.StringBuilder xmlString = new System.Text.StringBuilder("<NewDataSet><Table>");
-            string xmlSmsConfig = QUABETO.ComLib.XML.DataParse<MetaTags>.ToXml(this.META, false, "");
+            string xmlMeta = QUABETO.ComLib.XML.DataParse<MetaTags>.ToXml(this.META, false, "");
             string xmlSys = QUABETO.ComLib.XML.DataParse<SystemEx>.ToXml(this.SYS, false, "");
-            if (!string.IsNullOrEmpty(xmlSmsConfig))
+            if (!string.IsNullOrEmpty(xmlMeta))
             {
-                xmlString.Append(xmlSmsConfig);
+                xmlString.Append(xmlMeta);
             }
             if (!string.IsNullOrEmpty(xmlSys))
             {

@@ -79,10 +79,10 @@ namespace QUABETO.ComLib
             {
                 fromLanguage = DetectLanguage(value);
             }
-            decimal nDemo = decimal.Parse("1,11");
+            decimal decPointTest = decimal.Parse("1,11");
             string strValue = "";
             decimal output = decimal.Zero;
-            if (nDemo.ToString().Equals("1,11"))
+            if (decPointTest.ToString().Equals("1,11"))
             {
                 if (fromLanguage.ToLower().Equals("en"))
                 {
@@ -122,10 +122,10 @@ namespace QUABETO.ComLib
             {
                 toLanguage = "vi";
             }
-            decimal nDemo = decimal.Parse("1,11");
+            decimal decPointTest = decimal.Parse("1,11");
             string strValue = "";
             char strDigit = bShowZeroDigit ? '0' : '#';
-            if (nDemo.ToString().Equals("1,11"))
+            if (decPointTest.ToString().Equals("1,11"))
             {
                 strValue = digits > 0 ? ("#,##0." + ("".PadRight(digits, strDigit))) : "#,#0";
                 if (toLanguage.ToLower().Equals("en"))

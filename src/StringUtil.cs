@@ -19,9 +19,9 @@ namespace QUABETO.ComLib
         public static string[] Trunking(string strSource, int nLen)
         {
             ArrayList sa = new ArrayList();
-            string[] sox = strSource.Split('\n');
+            string[] lines = strSource.Split('\n');
 
-            foreach (string s in sox)
+            foreach (string s in lines)
             {
                 TrunkString(s, nLen, ref sa);
             }
@@ -136,18 +136,18 @@ namespace QUABETO.ComLib
             }
             string sRet = "";
             string strLeft = "";
-            int lenth = 0;
+            int length = 0;
 
             for (int i = 0, j = strSource.Length; i < j; i++)
             {
                 if (graphics.MeasureString(strSource.Substring(0, i + 1), drawFont).Width >= maxWidth)
                 {
                     strLeft = strSource.Substring(0, i);
-                    lenth = i;
+                    length = i;
                     break;
                 }
             }
-            if (strSource.Substring(lenth, 1).Equals(" "))
+            if (strSource.Substring(length, 1).Equals(" "))
             {
                 sRet = strLeft;
                 strLeft = "";
