@@ -35,11 +35,11 @@ namespace QUABETO.ComLib
         {
             try
             {
-                string _fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim(new char[] { '\\' }), fileName);
+                string _fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Trim(new char[] { '\\' }), fileName);
                 if (!FileUtil.Exists(_fileName))
                 {
                     fileName = "version.config";
-                    _fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim(new char[] { '\\' }), fileName);
+                    _fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Trim(new char[] { '\\' }), fileName);
                 }
                 m_strFileName = fileName;
                 if (!FileUtil.Exists(_fileName))
@@ -68,7 +68,7 @@ namespace QUABETO.ComLib
             {
                 var strAu = au.ToXML();
                 if (string.IsNullOrEmpty(strAu)) { return false; }
-                var strLocations = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim(new char[] { '\\' });
+                var strLocations = AppDomain.CurrentDomain.BaseDirectory.Trim(new char[] { '\\' });
                 return FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(strAu), System.IO.Path.Combine(strLocations, file2Save));
 
             }

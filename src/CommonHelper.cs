@@ -243,7 +243,6 @@ namespace QUABETO.ComLib
         {
             try
             {
-                T obj = new T();
                 if (string.IsNullOrEmpty(sqlString))
                 {
                     return null;
@@ -827,7 +826,6 @@ namespace QUABETO.ComLib
 
         public static int Delete(decimal id)
         {
-            T obj = new T();
             return Delete("ID", id + "");
         }
 
@@ -919,7 +917,6 @@ namespace QUABETO.ComLib
             {
                 int nTotalPages = 0;
                 int nCount = 0;
-                T obj = new T();
                 DataSet ds = GetList2DataSet(condition, strStoredProcedureName, 1, 99999990, -1, 1);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {

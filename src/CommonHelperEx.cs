@@ -21,7 +21,6 @@ namespace QUABETO.ComLib
 
         private const string SQL_SUM = "SELECT {0} FROM {1} {2} ";
 
-        static string m_cnString = ConfigReader.ReadString("cn_string_ex", "CNStringEx");
 
         private static string SqlValue(string value) {
             return (value ?? "").Replace("'", "''");

@@ -68,17 +68,12 @@ namespace QUABETO.ComLib
         {
             try
             {
-                string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\'), FILENAME);
+                string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Trim('\\'), FILENAME);
                 if (!QUABETO.ComLib.File.FileUtil.Exists(filePath))
                 {
                     return null;
                 }
-                Counter result = QUABETO.ComLib.XML.DataParse<Counter>.FromDataSetXml(QUABETO.ComLib.File.FileUtil.Read(filePath));
-                if (result == null)
-                {
-                    return null;
-                }
-                return result;
+                return QUABETO.ComLib.XML.DataParse<Counter>.FromDataSetXml(QUABETO.ComLib.File.FileUtil.Read(filePath));
             }
             catch (Exception)
             {
@@ -161,7 +156,7 @@ namespace QUABETO.ComLib
                 }
 
                 string xmlString = CreateXml(ct);
-                string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\');
+                string filePath = AppDomain.CurrentDomain.BaseDirectory.Trim('\\');
                 QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), System.IO.Path.Combine(filePath, FILENAME));
             }
             catch (Exception ex)
@@ -174,7 +169,7 @@ namespace QUABETO.ComLib
         {
             Counter ct = new Counter();
             string xmlString = CreateXml(ct);
-            string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\');
+            string filePath = AppDomain.CurrentDomain.BaseDirectory.Trim('\\');
             QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), System.IO.Path.Combine(filePath, FILENAME));
             return ct;
         }

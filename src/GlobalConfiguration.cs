@@ -162,7 +162,7 @@ namespace QUABETO.ComLib
             try
             {
                 string sResult = "";
-                string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\'), m_strFileName);
+                string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Trim('\\'), m_strFileName);
                 if (!QUABETO.ComLib.File.FileUtil.Exists(filePath))
                 {
                     Save();
@@ -189,7 +189,7 @@ namespace QUABETO.ComLib
                 string xmlString = CreateXml();
                 if (!string.IsNullOrEmpty(xmlString))
                 {
-                    string filePath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim('\\');
+                    string filePath = AppDomain.CurrentDomain.BaseDirectory.Trim('\\');
                     return QUABETO.ComLib.File.FileUtil.Write(System.Text.Encoding.UTF8.GetBytes(xmlString), System.IO.Path.Combine(filePath, m_strFileName));
                 }
                 return false;

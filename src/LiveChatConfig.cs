@@ -33,7 +33,7 @@ namespace QUABETO.ComLib
 
         public List<LiveChatConfig> Load() {
             try {
-                string strFileFullName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString().Trim(new char[] { '\\' }), m_strFileName);
+                string strFileFullName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Trim(new char[] { '\\' }), m_strFileName);
                 if (!FileUtil.Exists(strFileFullName)) {
                     return new List<LiveChatConfig>();
                 }
@@ -90,7 +90,7 @@ namespace QUABETO.ComLib
 
                 sbXml.Append("</NewDataSet>");
 
-                string strFolderPath = AppDomain.CurrentDomain.BaseDirectory.ToString().Trim(new char[] { '\\' });
+                string strFolderPath = AppDomain.CurrentDomain.BaseDirectory.Trim(new char[] { '\\' });
 
                 return FileUtil.Write(Encoding.UTF8.GetBytes(sbXml.ToString()), System.IO.Path.Combine(strFolderPath, m_strFileName));
             }

@@ -9,8 +9,7 @@ namespace QUABETO.ComLib
     {
         public static List<string> GetPropertiesNames(object item)
         {
-            PropertyInfo[] propertyInfos = null;
-            propertyInfos = item.GetType().GetProperties();
+            PropertyInfo[] propertyInfos = item.GetType().GetProperties();
             List<string> lReturn = new List<string>();
 
             foreach (var info in propertyInfos)
@@ -22,9 +21,8 @@ namespace QUABETO.ComLib
 
         public static string GetPropertiesName(object item, object val, string prefixProName = "")
         {
-            PropertyInfo[] propertyInfos = null;
             // get properties of specified type using GetProperties
-            propertyInfos = item.GetType().GetProperties();
+            PropertyInfo[] propertyInfos = item.GetType().GetProperties();
             foreach (PropertyInfo info in propertyInfos)
             {
                 if (info.PropertyType.FullName.Equals(typeof(decimal).ToString()) || info.PropertyType.FullName.Equals(typeof(double).ToString())
@@ -37,7 +35,7 @@ namespace QUABETO.ComLib
                 }
                 else
                 {
-                    if (((info.GetValue(item, null)?.ToString() ?? "").ToString().Equals(val?.ToString() ?? "")) && (string.IsNullOrEmpty(prefixProName) || info.Name.IndexOf(prefixProName) == 0))
+                    if (((info.GetValue(item, null)?.ToString() ?? "").Equals(val?.ToString() ?? "")) && (string.IsNullOrEmpty(prefixProName) || info.Name.IndexOf(prefixProName) == 0))
                     {
                         return info.Name;
                     }
@@ -48,9 +46,8 @@ namespace QUABETO.ComLib
 
         public static object GetValueAt(object item, string proName)
         {
-            PropertyInfo[] propertyInfos = null;
             // get properties of specified type using GetProperties
-            propertyInfos = item.GetType().GetProperties();
+            PropertyInfo[] propertyInfos = item.GetType().GetProperties();
             foreach (PropertyInfo info in propertyInfos)
             {
                 if (info.Name.ToUpper().Equals(proName.ToUpper()))
@@ -68,9 +65,8 @@ namespace QUABETO.ComLib
 
         public static object SetValueAt(object item, string proName, object val)
         {
-            PropertyInfo[] propertyInfos = null;
             // get properties of specified type using GetProperties
-            propertyInfos = item.GetType().GetProperties();
+            PropertyInfo[] propertyInfos = item.GetType().GetProperties();
             foreach (PropertyInfo info in propertyInfos)
             {
                 if (info.Name.ToUpper().Equals(proName.ToUpper()))

@@ -9,13 +9,12 @@ namespace QUABETO.ComLib.Config
 	{
 		public static string ReadString(string key)
 		{
-			string sv = (string) ConfigurationManager.AppSettings[key];
-			return sv;
+			return ConfigurationManager.AppSettings[key];
 		}
 
 		public static string ReadString(string key, string sDefault)
 		{
-			string sv = (string) ConfigurationManager.AppSettings[key];
+			string sv = ConfigurationManager.AppSettings[key];
 			return(sv != null) ? sv : sDefault;
 		}
 
@@ -24,7 +23,7 @@ namespace QUABETO.ComLib.Config
 			int i = 0;
 			try 
 			{
-				i = Int32.Parse((string) ConfigurationManager.AppSettings[key]);
+				i = Int32.Parse(ConfigurationManager.AppSettings[key]);
 			}
 			catch(ArgumentNullException anx)	{anx.ToString();}
 			catch(FormatException fx)			{fx.ToString();}
@@ -35,7 +34,7 @@ namespace QUABETO.ComLib.Config
 		{
 			try 
 			{
-				return Int32.Parse((string) ConfigurationManager.AppSettings[key]);
+				return Int32.Parse(ConfigurationManager.AppSettings[key]);
 			}
 			catch(ArgumentNullException anx)	{anx.ToString(); return iDefault;}
 			catch(FormatException fx)			{fx.ToString(); return iDefault;}
@@ -43,14 +42,14 @@ namespace QUABETO.ComLib.Config
 
 		public static bool ReadValue(string key)
 		{
-			return bool.Parse((string)ConfigurationManager.AppSettings[key]);
+			return bool.Parse(ConfigurationManager.AppSettings[key]);
 		}
 
 		public static bool ReadValue(string key, bool bDefault)
 		{
 			try
 			{
-				return bool.Parse((string)ConfigurationManager.AppSettings[key]);
+				return bool.Parse(ConfigurationManager.AppSettings[key]);
 			}
 			catch
 			{

@@ -270,8 +270,7 @@ namespace QUABETO.ComLib.DB
 		{
 			try
 			{
-				SqlParameter[] paras = null;
-				return CreateCommand(sqlString, cmdType, paras).ExecuteReader();				
+				return CreateCommand(sqlString, cmdType, null).ExecuteReader();				
 			}
 			catch (System.Exception ex)
 			{

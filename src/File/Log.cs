@@ -96,7 +96,7 @@ namespace QUABETO.ComLib.File
 
         private static string AppPath()
         {
-            string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString(), "logs");
+            string filePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs");
             if (!System.IO.Directory.Exists(filePath))
                 System.IO.Directory.CreateDirectory(filePath);
             return filePath;

@@ -46,9 +46,9 @@ namespace QUABETO.ComLib.Mail
                 string strFromMail = sys.FROM_EMAIL;
                 string strSMTPAcc = sys.SMTP_ACCOUNT;
                 string strSMTPPass = sys.SMTP_ACCOUNTPASS;
-                bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1" ? true : false;
+                bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1";
                 int intPort = NumberUtil.TryParseInt("0" + sys.SMTP_PORT, 0);
-                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl" ? true : false;
+                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl";
                 if (string.IsNullOrEmpty(strFrom))
                     strFrom = sys.FROM_NAME + "<" + (!string.IsNullOrEmpty(strFromMail) ? strFromMail : strSMTPAcc) + ">";
                 if (string.IsNullOrEmpty(strFrom) || string.IsNullOrEmpty(strTo))
@@ -57,12 +57,12 @@ namespace QUABETO.ComLib.Mail
 
                 string[] toList = strTo.Split(";".ToCharArray());
                 int numTos = toList.Length;
-                MailAddress to = new MailAddress(toList.GetValue(0).ToString());
+                MailAddress to = new MailAddress(toList[0]);
                 MailMessage msgMail = new MailMessage(from, to);
 
                 for (int i = 1; i < numTos; i++)
                 {
-                    msgMail.To.Add(toList.GetValue(i).ToString());
+                    msgMail.To.Add(toList[i]);
                 }
 
                 if (imgs != null && imgs.Length > 0)
@@ -126,9 +126,9 @@ namespace QUABETO.ComLib.Mail
                 string strFromMail = sys.FROM_EMAIL;
                 string strSMTPAcc = sys.SMTP_ACCOUNT;
                 string strSMTPPass = sys.SMTP_ACCOUNTPASS;
-                bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1" ? true : false;
+                bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1";
                 int intPort = NumberUtil.TryParseInt("0" + sys.SMTP_PORT, 0);
-                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl" ? true : false;
+                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl";
                 if (string.IsNullOrEmpty(strFrom))
                     strFrom = sys.FROM_NAME + "<" + (!string.IsNullOrEmpty(strFromMail) ? strFromMail : strSMTPAcc) + ">";
                 if (string.IsNullOrEmpty(strFrom) || string.IsNullOrEmpty(strTo))
@@ -137,12 +137,12 @@ namespace QUABETO.ComLib.Mail
 
                 string[] toList = strTo.Split(";".ToCharArray());
                 int numTos = toList.Length;
-                MailAddress to = new MailAddress(toList.GetValue(0).ToString());
+                MailAddress to = new MailAddress(toList[0]);
                 MailMessage msgMail = new MailMessage(from, to);
 
                 for (int i = 1; i < numTos; i++)
                 {
-                    msgMail.To.Add(toList.GetValue(i).ToString());
+                    msgMail.To.Add(toList[i]);
                 }
 
                 if (imgs != null && imgs.Length > 0)
@@ -217,23 +217,22 @@ namespace QUABETO.ComLib.Mail
                 string strFromMail = sys.FROM_EMAIL;
                 string strSMTPAcc = sys.SMTP_ACCOUNT;
                 string strSMTPPass = sys.SMTP_ACCOUNTPASS;
-                bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1" ? true : false;
+                bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1";
                 int intPort = NumberUtil.TryParseInt("0" + sys.SMTP_PORT, 0);
                 string strFromName = sys.FROM_NAME;
-                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl" ? true : false;
+                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl";
                 if (string.IsNullOrEmpty(strFrom))
                     strFrom = strFromName + "<" + (!string.IsNullOrEmpty(strFromMail) ? strFromMail : strSMTPAcc) + ">";
                 if (string.IsNullOrEmpty(strFrom) || string.IsNullOrEmpty(strTo))
                     return false;
                 MailAddress from = new MailAddress(strFrom);
                 string[] toList = strTo.TrimEnd(';').Split(';');
-                int numTos = toList.Length;
-                MailAddress to = new MailAddress(toList.GetValue(0).ToString());
+                MailAddress to = new MailAddress(toList[0]);
                 MailMessage msgMail = new MailMessage(from, to);
 
                 for (int i = 1; i < toList.Length; i++)
                 {
-                    msgMail.To.Add(toList.GetValue(i).ToString());
+                    msgMail.To.Add(toList[i]);
                 }
                 if (!String.IsNullOrEmpty(strCC))
                 {
@@ -241,7 +240,7 @@ namespace QUABETO.ComLib.Mail
                     string[] ccList = strCC.Split(';');
                     for (int i = 0; i < ccList.Length; i++)
                     {
-                        msgMail.CC.Add(ccList.GetValue(i).ToString());
+                        msgMail.CC.Add(ccList[i]);
                     }
                 }
                 if (!String.IsNullOrEmpty(strBCC))
@@ -319,23 +318,22 @@ namespace QUABETO.ComLib.Mail
                 string strFromMail = sys.FROM_EMAIL;
                 string strSMTPAcc = sys.SMTP_ACCOUNT;
                 string strSMTPPass = sys.SMTP_ACCOUNTPASS;
-                bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1" ? true : false;
+                bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1";
                 int intPort = NumberUtil.TryParseInt("0" + sys.SMTP_PORT, 0);
                 string strFromName = sys.FROM_NAME;
-                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl" ? true : false;
+                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl";
                 if (string.IsNullOrEmpty(strFrom))
                     strFrom = strFromName + "<" + (!string.IsNullOrEmpty(strFromMail) ? strFromMail : strSMTPAcc) + ">";
                 if (string.IsNullOrEmpty(strFrom) || string.IsNullOrEmpty(strTo))
                     return false;
                 MailAddress from = new MailAddress(strFrom);
                 string[] toList = strTo.TrimEnd(';').Split(';');
-                int numTos = toList.Length;
-                MailAddress to = new MailAddress(toList.GetValue(0).ToString());
+                MailAddress to = new MailAddress(toList[0]);
                 MailMessage msgMail = new MailMessage(from, to);
 
                 for (int i = 1; i < toList.Length; i++)
                 {
-                    msgMail.To.Add(toList.GetValue(i).ToString());
+                    msgMail.To.Add(toList[i]);
                 }
                 if (!String.IsNullOrEmpty(strCC))
                 {
@@ -343,7 +341,7 @@ namespace QUABETO.ComLib.Mail
                     string[] ccList = strCC.Split(';');
                     for (int i = 0; i < ccList.Length; i++)
                     {
-                        msgMail.CC.Add(ccList.GetValue(i).ToString());
+                        msgMail.CC.Add(ccList[i]);
                     }
                 }
                 if (!String.IsNullOrEmpty(strBCC))
@@ -352,7 +350,7 @@ namespace QUABETO.ComLib.Mail
                     string[] bccList = strBCC.Split(';');
                     for (int i = 0; i < bccList.Length; i++)
                     {
-                        msgMail.Bcc.Add(bccList.GetValue(i).ToString());
+                        msgMail.Bcc.Add(bccList[i]);
                     }
                 }
 
@@ -444,9 +442,9 @@ namespace QUABETO.ComLib.Mail
                         int numEmailtemplateCount = Math.Min(keysReplace.Length, valsReplace.Length);
                         for (int i = 0; i < numEmailtemplateCount; i++)
                         {
-                            lstData[intIndex].TITLE = lstData[intIndex].TITLE.Replace(keysReplace[i].ToString(), valsReplace[i].ToString());
-                            lstData[intIndex].SUBJECT = lstData[intIndex].SUBJECT.Replace(keysReplace[i].ToString(), valsReplace[i].ToString());
-                            lstData[intIndex].BODY = lstData[intIndex].BODY.Replace(keysReplace[i].ToString(), valsReplace[i].ToString());
+                            lstData[intIndex].TITLE = lstData[intIndex].TITLE.Replace(keysReplace[i], valsReplace[i]);
+                            lstData[intIndex].SUBJECT = lstData[intIndex].SUBJECT.Replace(keysReplace[i], valsReplace[i]);
+                            lstData[intIndex].BODY = lstData[intIndex].BODY.Replace(keysReplace[i], valsReplace[i]);
                         }
                     }
                     return lstData[intIndex];

@@ -11,7 +11,7 @@ namespace QUABETO.ComLib.Resource
         }
         public static ResourceManager LoadResource(string baseName, string lang)
         {
-            string strBasePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString(), "Resources/");
+            string strBasePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources/");
             ResourceManager rm = ResourceManager.CreateFileBasedResourceManager(baseName + "." + lang, strBasePath, null);          
             return rm;
         }
@@ -19,7 +19,7 @@ namespace QUABETO.ComLib.Resource
         public static ResourceManager LoadResource(string baseName, string lang, string resourceFolder)
         {
             string rootDirectory = resourceFolder.TrimEnd("/".ToCharArray());
-            string strBasePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.ToString(), rootDirectory + "/");
+            string strBasePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, rootDirectory + "/");
             ResourceManager rm = ResourceManager.CreateFileBasedResourceManager(baseName + "." + lang, strBasePath, null);
             return rm;
         }

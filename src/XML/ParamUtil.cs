@@ -120,11 +120,10 @@ namespace QUABETO.ComLib.XML
             {
                 StringBuilder sbXmlParams = new StringBuilder("<NewDataSet>");
                 sbXmlParams.Append("<Table>");
-                string otp = randomVal;
                 sbXmlParams.Append("<accesscode>" + accessCode + "</accesscode>");
-                string checkSum = QUABETO.ComLib.Security.Cryptography.CalcHMACSHA1(funcName + otp + deltaOTP, secretKey);
+                string checkSum = QUABETO.ComLib.Security.Cryptography.CalcHMACSHA1(funcName + randomVal + deltaOTP, secretKey);
                 sbXmlParams.Append("<signature>" + checkSum + "</signature>");
-                sbXmlParams.Append("<otp>" + otp + "</otp>");
+                sbXmlParams.Append("<otp>" + randomVal + "</otp>");
                 sbXmlParams.Append("</Table></NewDataSet>");
 
                 return sbXmlParams.ToString();
