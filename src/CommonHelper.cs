@@ -809,9 +809,10 @@ namespace QUABETO.ComLib
                 }
                 if (isObject)
                 {
-                    if (sqlString.ToUpper().IndexOf("WHERE ") > -1)
+                    int nWhere = sqlString.ToUpper().IndexOf("WHERE ");
+                    if (nWhere > -1)
                     {
-                        sqlString = sqlString.Replace("WHERE ", "");
+                        sqlString = sqlString.Remove(nWhere, "WHERE ".Length);
                     }
                     sqlString = string.Format(SQL_DELETE, obj + "", sqlString);
                 }
@@ -1185,7 +1186,7 @@ namespace QUABETO.ComLib
         public static decimal Sum(string fieldName, object condition)
         {
             var arr = Sum(new string[] { fieldName }, condition);
-            if (arr != null)
+            if (arr != null && arr.Count > 0)
             {
                 return arr[0];
             }

@@ -502,8 +502,9 @@ namespace QUABETO.ComLib
                 if (string.IsNullOrEmpty(strSql)) {
                     return 0;
                 }
-                if (strSql.ToUpper().IndexOf("WHERE ")>-1) {
-                    strSql = strSql.Replace("WHERE ", "");
+                int nWhere = strSql.ToUpper().IndexOf("WHERE ");
+                if (nWhere > -1) {
+                    strSql = strSql.Remove(nWhere, "WHERE ".Length);
                 }
 
                 T obj = System.Activator.CreateInstance<T>();

@@ -71,6 +71,14 @@ namespace ComLibTests
             Assert.Equal(2, CommonHelper<Product>.Delete(mu));
             Assert.Equal(2, CommonHelper<Product>.Count(Condition()));
             Assert.Equal(ids[4], CommonHelper<Product>.CurrentIdentity());
+            Assert.Equal(0m, CommonHelper<Product>.Sum("PRICE", " WHERE [PRICE] < 0 GROUP BY [ACTIVE]"));
+
+            CommonHelper<Product>.Insert(new Product { NAME = "ANYWHERE ELSE" });
+            CommonHelper<Product>.Insert(new Product { NAME = "ANYELSE" });
+            ProductCondition anywhere = Condition();
+            anywhere.NAME = "ANYWHERE ELSE";
+            Assert.Equal(1, CommonHelper<Product>.Delete(anywhere));
+            Assert.Null(CommonHelper<Product>.GetOne(anywhere));
         }
 
         [Fact]
@@ -102,6 +110,10 @@ namespace ComLibTests
             Assert.Equal(1, CommonHelperEx<Product>.Update(chair, "ID", chair.ID + ""));
             Assert.Equal(120m, CommonHelperEx<Product>.GetOne(ghe).PRICE);
             Assert.Equal(1, CommonHelperEx<Product>.Delete(chair.ID));
+            Assert.Equal(2, CommonHelperEx<Product>.Count(Condition()));
+            ProductCondition tu = Condition();
+            tu.NAME = "WHERE Tủ";
+            Assert.Equal(0, CommonHelperEx<Product>.Delete(tu));
             Assert.Equal(2, CommonHelperEx<Product>.Count(Condition()));
 
             QUABETO.ComLib.DB.DBAccessEx.Insert("INSERT INTO PRODUCT (NAME) VALUES (N'Sổ')");

@@ -32,7 +32,20 @@ namespace ComLibTests
                 new[] { SqlDbType.NVarChar, SqlDbType.VarChar, SqlDbType.NVarChar }, new object[] { " WHERE [QTY] = 3", "ACCESS_ITEM", "" });
             Assert.Equal("Sách", DBAccess.Select("proGetOne", param).Tables[0].Rows[0]["NAME"]);
             Assert.Equal(1, new DBAccess().SelectEx("SELECT * FROM ACCESS_ITEM").Tables[0].Rows.Count);
+            Assert.Equal(1, new DBAccess().SelectEx("select * from ACCESS_ITEM").Tables[0].Rows.Count);
+            Assert.Equal(1, DBAccess.Select("Select * From ACCESS_ITEM").Tables[0].Rows.Count);
             Assert.Equal("ComLib", DBAccess.GetDBBase("CNString").CurrentDatabaseName());
+            Assert.Null(DBAccess.GetDBBase(null));
+        }
+
+        [Fact]
+        public void FailedProcedureIsLoggedWithItsParameters()
+        {
+            string orderBy = " ORDER BY [NAME_" + Guid.NewGuid().ToString("N") + "]";
+            SqlParameter[] param = new DBBase().BSSqlParameter(new[] { "@Condition", "@Table", "@OrderBy", "@IsCount" },
+                new[] { SqlDbType.NVarChar, SqlDbType.VarChar, SqlDbType.NVarChar, SqlDbType.Int }, new object[] { "", "NO_SUCH_TABLE", orderBy, 0 });
+            Assert.Throws<SqlException>(() => DBAccess.Select("proGetOne", param));
+            Assert.Contains(orderBy, System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs", DateTime.Now.ToString("yyyy-MM-dd") + ".log")));
         }
 
         [Fact]

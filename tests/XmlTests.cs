@@ -102,6 +102,9 @@ namespace ComLibTests
             Assert.Equal(new[] { "Bút", "Vở" }, DataParse<Product>.FromDataSetXml2List(listXml).Select(p => p.NAME));
             Assert.Equal("", DataParse<Product>.FromList2DatasetXml(new List<Product>()));
 
+            Assert.Equal("Vở", DataParse<Product>.FromDataSetXml2DataTable(xml).Rows[1]["NAME"]);
+            Assert.Null(DataParse<Product>.FromDataSetXml2DataTable("<NewDataSet />"));
+
             DataTable table = DataParse<Product>.ToDataTable(all);
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal("Vở", table.Rows[1]["NAME"]);
@@ -115,6 +118,10 @@ namespace ComLibTests
             List<EMAIL_TEMPLATE> templates = DataParse<EMAIL_TEMPLATE>.FromXmlAttr2List(xml, "//Mail");
             Assert.Equal(new[] { "Chào", "Hello" }, templates.Select(t => t.SUBJECT));
             Assert.Null(DataParse<EMAIL_TEMPLATE>.FromXmlAttr2List(xml, ""));
+            Product pen = DataParse<Product>.FromXmlAttr2List("<r><p ID=\"7\" NAME=\"Bút\" PRICE=\"1.5\" ACTIVE=\"true\" /></r>", "//p")[0];
+            Assert.Equal(7, pen.ID);
+            Assert.Equal(1.5m, pen.PRICE);
+            Assert.True(pen.ACTIVE);
             Assert.Equal(new[] { "1", "2" }, DataParse<Product>.FromXml2Array("<r><v>1</v><v>2</v></r>", "//v"));
         }
     }

@@ -54,7 +54,7 @@ namespace QUABETO.ComLib.DB
             {
                 DBAccess.synObject = new object();
             }
-            if (m_db != null && m_cnStringName.ToUpper().Equals(cnStringName.ToUpper()))
+            if (m_db != null && string.Equals(m_cnStringName, cnStringName, StringComparison.OrdinalIgnoreCase))
             {
                 return m_db;
             }
@@ -62,9 +62,12 @@ namespace QUABETO.ComLib.DB
             if (string.IsNullOrEmpty(cnStringName)) 
                 return null;
 
-            m_cnStringName = cnStringName;
-            m_db = new DBBase(m_cnStringName);
-            return m_db;
+            lock (synObject)
+            {
+                m_cnStringName = cnStringName;
+                m_db = new DBBase(m_cnStringName);
+                return m_db;
+            }
         }
 
         /// <summary>
@@ -76,7 +79,7 @@ namespace QUABETO.ComLib.DB
         {
             lock (synObject)
             {
-                if (string.IsNullOrEmpty(strSql) || strSql.Trim().IndexOf("SELECT") < 0)
+                if (string.IsNullOrEmpty(strSql) || strSql.ToUpper().IndexOf("SELECT") < 0)
                     return null;
 
                 m_db = GetDBBase();
@@ -89,7 +92,7 @@ namespace QUABETO.ComLib.DB
         {
             lock (synObject)
             {
-                if (string.IsNullOrEmpty(strSql) || strSql.Trim().IndexOf("SELECT") < 0)
+                if (string.IsNullOrEmpty(strSql) || strSql.ToUpper().IndexOf("SELECT") < 0)
                     return null;
 
                 m_db = GetDBBase();
@@ -366,7 +369,7 @@ namespace QUABETO.ComLib.DB
             {
                 try
                 {
-                    Log.Write("SQL_LOG", param[2].Value.ToString() + (param.Length > 3 ? param[4].Value.ToString() : ""));
+                    Log.Write("SQL_LOG", param[2].Value.ToString() + (param.Length > 4 ? param[4].Value.ToString() : ""));
                 }
                 catch
                 {

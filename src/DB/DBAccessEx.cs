@@ -61,9 +61,12 @@ namespace QUABETO.ComLib.DB
             }
             else
             {
-                m_cnStringName = cnStringName;
-                m_db = new DBBase(m_cnStringName);
-                return m_db;
+                lock (synObject)
+                {
+                    m_cnStringName = cnStringName;
+                    m_db = new DBBase(m_cnStringName);
+                    return m_db;
+                }
             }
         }
 

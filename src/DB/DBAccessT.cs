@@ -241,7 +241,7 @@ namespace QUABETO.ComLib.DB
             {
                 try
                 {
-                    Log.Write("SQL_LOG", param[2].Value.ToString() + (param.Length > 3 ? param[4].Value.ToString() : ""));                    
+                    Log.Write("SQL_LOG", param[2].Value.ToString() + (param.Length > 4 ? param[4].Value.ToString() : ""));                    
                 }
                 catch
                 {

@@ -401,11 +401,11 @@ namespace QUABETO.ComLib.DB
 
 				DataSet result = new DataSet();
 
-				SqlDataAdapter adt = new SqlDataAdapter(cmd);
-				adt.Fill(result);
-			
-				adt.Dispose();
-				cmd.Dispose();
+				using (cmd)
+				using (SqlDataAdapter adt = new SqlDataAdapter(cmd))
+				{
+					adt.Fill(result);
+				}
 
 				return result;
 			}

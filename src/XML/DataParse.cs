@@ -37,7 +37,7 @@ namespace QUABETO.ComLib.XML
                 {
                     if (property.Name.ToLower().Equals(node.Attributes[i].Name.ToLower()))
                     {
-                        property.SetValue(entityProxy, node.Attributes[i].Value, null);
+                        property.SetValue(entityProxy, Convert.ChangeType(node.Attributes[i].Value, property.PropertyType, System.Globalization.CultureInfo.InvariantCulture), null);
                         break;
                     }
                 }
@@ -183,7 +183,7 @@ namespace QUABETO.ComLib.XML
                 {
                     DataSet ds = new DataSet();
                     ds.ReadXml(new StringReader(xmlResult));
-                    if (ds != null && ds.Tables[0]!=null)
+                    if (ds != null && ds.Tables.Count > 0)
                     {
                         DataTable dt=ds.Tables[0];
                         ds.Dispose();
@@ -192,9 +192,9 @@ namespace QUABETO.ComLib.XML
                 }
                 return null;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw ex;
+                throw;
             }
         }
 
