@@ -15,7 +15,7 @@ namespace QUABETO.ComLib
             THISMONTH = decimal.One;
             TOTAL = decimal.One;
             System.DateTime MondayDate = System.DateTime.Now;
-            MondayDate = MondayDate.AddDays(((int)System.DateTime.Now.DayOfWeek - 1) * -1);
+            MondayDate = MondayDate.AddDays(((int)System.DateTime.Now.DayOfWeek + 6) % 7 * -1);
             MONDAY = decimal.Parse(DateTimeConvert.GetDate(MondayDate.Date, "yyyyMMdd"));
             LASTDATE = decimal.Parse(DateTimeConvert.GetDate(System.DateTime.Today, "yyyyMMdd"));
             LASTMONTH = System.DateTime.Today.Month;
@@ -99,6 +99,10 @@ namespace QUABETO.ComLib
 
                 if (ct == null)
                 {
+                    if (QUABETO.ComLib.File.FileUtil.Exists(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Trim('\\'), FILENAME)))
+                    {
+                        return;
+                    }
                     ct = CreateNew();
                 }
 
@@ -142,7 +146,7 @@ namespace QUABETO.ComLib
                     ct.LASTDATE = _lastDate;
                 }
                 System.DateTime MondayDate = System.DateTime.Now;
-                MondayDate = MondayDate.AddDays(((int)System.DateTime.Now.DayOfWeek - 1) * -1);
+                MondayDate = MondayDate.AddDays(((int)System.DateTime.Now.DayOfWeek + 6) % 7 * -1);
                 decimal _monday = decimal.Parse(DateTimeConvert.GetDate(MondayDate.Date, "yyyyMMdd"));
                 if (_monday != ct.MONDAY)
                 {

@@ -166,10 +166,10 @@ namespace QUABETO.ComLib
                 if (!QUABETO.ComLib.File.FileUtil.Exists(filePath))
                 {
                     Save();
-                    return new GlobalConfiguration();
+                    return new GlobalConfiguration(m_strFileName);
                 }
                 sResult = QUABETO.ComLib.File.FileUtil.Read(filePath);
-                return new GlobalConfiguration
+                return new GlobalConfiguration(m_strFileName)
                 {
                     META = QUABETO.ComLib.XML.DataParse<MetaTags>.FromDataSetXml(sResult),
                     SYS = QUABETO.ComLib.XML.DataParse<SystemEx>.FromDataSetXml(sResult)
@@ -178,7 +178,7 @@ namespace QUABETO.ComLib
             catch (Exception ex)
             {
                 QUABETO.ComLib.File.Log.Write("Load", ex.Source, ex.Message, ex.StackTrace);
-                return new GlobalConfiguration();
+                return new GlobalConfiguration(m_strFileName);
             }
         }
 

@@ -43,7 +43,7 @@ namespace QUABETO.ComLib
             }
             catch (Exception ex) {
                 Log.Write("Load", ex.Source, ex.Message, ex.StackTrace);
-                return new List<LiveChatConfig>();
+                return null;
             }
         }
 
@@ -65,11 +65,14 @@ namespace QUABETO.ComLib
         public bool Update() {
         
             try {
-                if (this.CHAT_TYPE < 0) {
+                if (this.CHAT_TYPE < 1) {
                     return false;
                 }
 
                 List<LiveChatConfig> lstLiveChatConfig = Load();
+                if (lstLiveChatConfig == null) {
+                    return false;
+                }
 
                 LiveChatConfig lvObj = Get(CHAT_TYPE,lstLiveChatConfig);
 

@@ -40,7 +40,7 @@ namespace ComLibTests
                 Assert.Equal(1, ConfigWriter.Update("page_size", "50"));
                 Assert.Contains("<add key=\"page_size\" value=\"50\" />", System.IO.File.ReadAllText(file));
                 Assert.Equal(0, ConfigWriter.Update("no_such_key", "1"));
-                ConfigWriter.Add("added_key", "added value");
+                Assert.True(ConfigWriter.Add("added_key", "added value"));
                 Assert.Equal("added value", ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["added_key"].Value);
             }
             finally

@@ -33,6 +33,13 @@ namespace ComLibTests
             Assert.Equal(7, loaded.META.REVISIT_AFTER);
             Assert.Equal("mail.local", loaded.SYS.MAIL_SERVER);
             Assert.Equal("2525", loaded.SYS.SMTP_PORT);
+
+            InBase("shop.config");
+            GlobalConfiguration shop = new GlobalConfiguration("shop.config").Load();
+            shop.META.TITLE = "Shop";
+            Assert.True(shop.Save());
+            Assert.Equal("Shop", new GlobalConfiguration("shop.config").Load().META.TITLE);
+            Assert.Equal("Cửa hàng Hà Nội", new GlobalConfiguration().Load().META.TITLE);
         }
 
         [Fact]
@@ -43,6 +50,9 @@ namespace ComLibTests
             counter.Save(true);
             Counter first = counter.Load();
             Assert.NotNull(first);
+            DateTime monday = DateTime.ParseExact(first.MONDAY + "", "yyyyMMdd", null);
+            Assert.Equal(DayOfWeek.Monday, monday.DayOfWeek);
+            Assert.InRange((DateTime.Today - monday).Days, 0, 6);
             counter.Save(true, "203.0.113.7");
             counter.Save(false);
             Counter second = counter.Load();
@@ -60,6 +70,11 @@ namespace ComLibTests
             counter.Save(true);
             Counter newMonth = counter.Load();
             Assert.Equal(newMonth.TODAY, newMonth.THISMONTH);
+
+            string halfWritten = System.IO.File.ReadAllText(file).Substring(0, 40);
+            System.IO.File.WriteAllText(file, halfWritten);
+            counter.Save(true);
+            Assert.Equal(halfWritten, System.IO.File.ReadAllText(file));
         }
 
         [Fact]
@@ -120,6 +135,14 @@ namespace ComLibTests
             Assert.Equal("support", chat.Get(1).CHAT_GROUP);
             Assert.Equal("m2", chat.Get(2).MERCHANT_ID);
             Assert.Null(chat.Get(0));
+            Assert.False(new LiveChatConfig { CHAT_GROUP = "none" }.Update());
+            Assert.Equal(2, chat.Load().Count);
+
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "livechat.config");
+            string halfWritten = System.IO.File.ReadAllText(file).Substring(0, 60);
+            System.IO.File.WriteAllText(file, halfWritten);
+            Assert.False(new LiveChatConfig { CHAT_TYPE = 3, CHAT_GROUP = "viber" }.Update());
+            Assert.Equal(halfWritten, System.IO.File.ReadAllText(file));
         }
     }
 }

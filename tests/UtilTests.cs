@@ -33,8 +33,10 @@ namespace ComLibTests
 
             Assert.True(FileUtil.Write(a, b));
             Assert.False(FileUtil.Write(Path.Combine(dir, "missing.txt"), b));
-            FileUtil.Copy(a, c);
-            FileUtil.Copy(b, c, true);
+            Assert.True(FileUtil.Copy(a, c));
+            Assert.True(FileUtil.Copy(b, c, true));
+            Assert.False(FileUtil.Copy(a, c, false));
+            Assert.False(FileUtil.Copy(Path.Combine(dir, "missing.txt"), c));
             Assert.True(FileUtil.Exists(c));
             Assert.Equal(Path.Combine(dir, "a[1].txt"), FileUtil.GetFileName(a));
             Assert.Equal(Path.Combine(dir, "new.txt"), FileUtil.GetFileName(Path.Combine(dir, "new.txt")));
@@ -50,7 +52,7 @@ namespace ComLibTests
             Assert.True(FileUtil.AppendText("dòng 2", a));
             Assert.False(FileUtil.AppendText("", a));
             Assert.Equal("Xin chàodòng 2" + Environment.NewLine, FileUtil.ReadAllText(a));
-            FileUtil.Delete(a);
+            Assert.True(FileUtil.Delete(a));
             Assert.False(FileUtil.Exists(a));
             Assert.Equal(0L, FileUtil.GetFileSize(a));
             Directory.Delete(dir, true);
@@ -141,7 +143,8 @@ namespace ComLibTests
             {
                 Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder));
             }
-            using (ResourceWriter writer = new ResourceWriter(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Global.vi.resources")))
+            string global = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Global.vi.resources");
+            using (ResourceWriter writer = new ResourceWriter(global))
             {
                 writer.AddResource("Hello", "Xin chào");
             }
@@ -153,6 +156,11 @@ namespace ComLibTests
             Assert.Equal("Xin chào", GlobalResources.GetGlobalResource("vi", "Hello", "Resources"));
             Assert.Null(GlobalResources.GetResource("Global", "vi", "Missing"));
             Assert.Equal("Your order", GlobalResources.GetResource("Mail", "en", "Subject", "Texts/"));
+            using (ResourceWriter writer = new ResourceWriter(global))
+            {
+                writer.AddResource("Hello", "Chào bạn");
+            }
+            Assert.Equal("Chào bạn", GlobalResources.GetGlobalResource("vi", "Hello"));
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace QUABETO.ComLib.Config
 				XmlDocument xmlDoc = new XmlDocument();
 				xmlDoc.XmlResolver = null;
 				xmlDoc.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
-				foreach (XmlElement xElem in xmlDoc.DocumentElement)
+				foreach (XmlNode xElem in xmlDoc.DocumentElement)
 				{
 					if (xElem.Name.Equals("appSettings"))
 					{
@@ -39,7 +39,7 @@ namespace QUABETO.ComLib.Config
 			}
 		}
 
-		public static void Add(string key, string value)
+		public static bool Add(string key, string value)
 		{
 			try
 			{
@@ -47,9 +47,12 @@ namespace QUABETO.ComLib.Config
 				cf.AppSettings.Settings.Add(key,value);
 				cf.Save(ConfigurationSaveMode.Modified, true);
 				ConfigurationManager.RefreshSection("appSettings");
+				return true;
 			}
 			catch
-			{}
+			{
+				return false;
+			}
 		}
 	}
 }

@@ -21,15 +21,18 @@ namespace QUABETO.ComLib.File
             {
                 if (!Exists(src)) return false;
 
-                System.IO.FileStream rs = System.IO.File.OpenRead(src);
-                byte[] bs = new byte[rs.Length];
-                int len = (int)rs.Length;
-                rs.Read(bs, 0, len);
-                rs.Close();
+                byte[] bs;
+                using (System.IO.FileStream rs = System.IO.File.OpenRead(src))
+                {
+                    bs = new byte[rs.Length];
+                    int len = (int)rs.Length;
+                    rs.Read(bs, 0, len);
+                }
 
-                System.IO.FileStream ws = System.IO.File.Create(des);
-                ws.Write(bs, 0, bs.Length);
-                ws.Close();
+                using (System.IO.FileStream ws = System.IO.File.Create(des))
+                {
+                    ws.Write(bs, 0, bs.Length);
+                }
 
                 return true;
             }
@@ -51,9 +54,10 @@ namespace QUABETO.ComLib.File
             {
                 if (srcbuff.Length == 0) return false;
 
-                System.IO.FileStream ws = System.IO.File.Open(des, System.IO.FileMode.Create);
-                ws.Write(srcbuff, 0, srcbuff.Length);
-                ws.Close();
+                using (System.IO.FileStream ws = System.IO.File.Open(des, System.IO.FileMode.Create))
+                {
+                    ws.Write(srcbuff, 0, srcbuff.Length);
+                }
 
                 return true;
             }
@@ -74,14 +78,15 @@ namespace QUABETO.ComLib.File
             {
                 if (!Exists(src)) return "";
 
-                System.IO.FileStream rs = new System.IO.FileStream(src, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                int len = (int)rs.Length;
-                byte[] bs = new byte[len];
-                rs.Read(bs, 0, len);
-                rs.Close();
+                using (System.IO.FileStream rs = new System.IO.FileStream(src, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                {
+                    int len = (int)rs.Length;
+                    byte[] bs = new byte[len];
+                    rs.Read(bs, 0, len);
 
-                int start = (len >= 3 && bs[0] == 0xEF && bs[1] == 0xBB && bs[2] == 0xBF) ? 3 : 0;
-                return System.Text.Encoding.UTF8.GetString(bs, start, len - start);
+                    int start = (len >= 3 && bs[0] == 0xEF && bs[1] == 0xBB && bs[2] == 0xBF) ? 3 : 0;
+                    return System.Text.Encoding.UTF8.GetString(bs, start, len - start);
+                }
             }
             catch
             {
@@ -106,13 +111,14 @@ namespace QUABETO.ComLib.File
             {
                 if (!Exists(srcfile)) return "";
 
-                System.IO.FileStream rs = new System.IO.FileStream(srcfile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                int len = (int)rs.Length;
-                byte[] bs = new byte[len];
-                rs.Read(bs, 0, len);
-                rs.Close();
+                using (System.IO.FileStream rs = new System.IO.FileStream(srcfile, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                {
+                    int len = (int)rs.Length;
+                    byte[] bs = new byte[len];
+                    rs.Read(bs, 0, len);
 
-                return System.Convert.ToBase64String(bs);
+                    return System.Convert.ToBase64String(bs);
+                }
             }
             catch
             {
@@ -131,12 +137,13 @@ namespace QUABETO.ComLib.File
             {
                 if (!Exists(src)) return null;
 
-                System.IO.FileStream rs = new System.IO.FileStream(src, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                int len = (int)rs.Length;
-                byte[] bs = new byte[len];
-                rs.Read(bs, 0, len);
-                rs.Close();
-                return bs;
+                using (System.IO.FileStream rs = new System.IO.FileStream(src, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                {
+                    int len = (int)rs.Length;
+                    byte[] bs = new byte[len];
+                    rs.Read(bs, 0, len);
+                    return bs;
+                }
             }
             catch
             {
@@ -149,15 +156,18 @@ namespace QUABETO.ComLib.File
         /// </summary>
         /// <param name="sourceFileName">源文件</param>
         /// <param name="destFileName">目标文件</param>
-        public static void Copy(string sourceFileName, string destFileName)
+        /// <returns>true成功，false失败</returns>
+        public static bool Copy(string sourceFileName, string destFileName)
         {
             try
             {
                 System.IO.File.Copy(sourceFileName, destFileName);
+                return true;
             }
             catch (Exception ex)
             {
                 Log.Write("Copy", ex.Source, ex.Message, ex.StackTrace);
+                return false;
             }
         }
 
@@ -167,14 +177,18 @@ namespace QUABETO.ComLib.File
         /// <param name="sourceFileName">源文件</param>
         /// <param name="destFileName">目标文件</param>
         /// <param name="overwrite">是否覆写，true则覆写，false则不覆写</param>
-        public static void Copy(string sourceFileName, string destFileName, bool overwrite)
+        /// <returns>true成功，false失败</returns>
+        public static bool Copy(string sourceFileName, string destFileName, bool overwrite)
         {
             try
             {
                 System.IO.File.Copy(sourceFileName, destFileName, overwrite);
+                return true;
             }
             catch
-            { }
+            {
+                return false;
+            }
         }
 
         /// <summary>
@@ -255,16 +269,20 @@ namespace QUABETO.ComLib.File
         /// 删除文件
         /// </summary>
         /// <param name="fileName">文件名称</param>
-        public static void Delete(string fileName)
+        /// <returns>true成功或文件不存在，false失败</returns>
+        public static bool Delete(string fileName)
         {
             try
             {
                 System.IO.FileInfo fi = new System.IO.FileInfo(fileName);
                 if (fi.Exists)
                     fi.Delete();
+                return true;
             }
             catch
-            { }
+            {
+                return false;
+            }
         }
 
         /// <summary>
@@ -279,10 +297,11 @@ namespace QUABETO.ComLib.File
             {
                 if (string.IsNullOrEmpty(srctext)) return false;
 
-                System.IO.StreamWriter sw = System.IO.File.AppendText(desfile);
-                sw.WriteLine(srctext);
-                sw.Flush();
-                sw.Close();
+                using (System.IO.StreamWriter sw = System.IO.File.AppendText(desfile))
+                {
+                    sw.WriteLine(srctext);
+                    sw.Flush();
+                }
 
                 return true;
             }

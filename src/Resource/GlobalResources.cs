@@ -27,26 +27,54 @@ namespace QUABETO.ComLib.Resource
         public static string GetGlobalResource(string lang, string key)
         {
             ResourceManager rm = LoadResource("Global", lang);
-            return rm.GetString(key);
+            try
+            {
+                return rm.GetString(key);
+            }
+            finally
+            {
+                rm.ReleaseAllResources();
+            }
         }
 
 
         public static string GetGlobalResource(string lang, string key, string resourceFolder)
         {
             ResourceManager rm = LoadResource("Global", lang, resourceFolder);
-            return rm.GetString(key);
+            try
+            {
+                return rm.GetString(key);
+            }
+            finally
+            {
+                rm.ReleaseAllResources();
+            }
         }
 
         public static string GetResource(string baseName, string lang, string key)
         {
             ResourceManager rm = LoadResource(baseName, lang);
-            return rm.GetString(key);
+            try
+            {
+                return rm.GetString(key);
+            }
+            finally
+            {
+                rm.ReleaseAllResources();
+            }
         }
 
         public static string GetResource(string baseName, string lang, string key, string resourceFolder)
         {
             ResourceManager rm = LoadResource(baseName, lang, resourceFolder);
-            return rm.GetString(key);
+            try
+            {
+                return rm.GetString(key);
+            }
+            finally
+            {
+                rm.ReleaseAllResources();
+            }
         }
     }
 }
