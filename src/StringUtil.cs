@@ -128,23 +128,26 @@ namespace QUABETO.ComLib
                 arrResult.Add("");
                 return arrResult.Count;
             }
-            Graphics graphics = Graphics.FromImage(new Bitmap(1, 1));
-            if (graphics.MeasureString(strSource, drawFont).Width <= maxWidth)
-            {
-                arrResult.Add(strSource);
-                return arrResult.Count;
-            }
             string sRet = "";
             string strLeft = "";
             int length = 0;
-
-            for (int i = 0, j = strSource.Length; i < j; i++)
+            using (Bitmap bitmap = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
             {
-                if (graphics.MeasureString(strSource.Substring(0, i + 1), drawFont).Width >= maxWidth)
+                if (graphics.MeasureString(strSource, drawFont).Width <= maxWidth)
                 {
-                    strLeft = strSource.Substring(0, i);
-                    length = i;
-                    break;
+                    arrResult.Add(strSource);
+                    return arrResult.Count;
+                }
+
+                for (int i = 0, j = strSource.Length; i < j; i++)
+                {
+                    if (graphics.MeasureString(strSource.Substring(0, i + 1), drawFont).Width >= maxWidth)
+                    {
+                        strLeft = strSource.Substring(0, i);
+                        length = i;
+                        break;
+                    }
                 }
             }
             if (strSource.Substring(length, 1).Equals(" "))
@@ -162,6 +165,10 @@ namespace QUABETO.ComLib
                 strLeft = vals[vals.Length - 1];
                 vals[vals.Length - 1] = "";
                 sRet = string.Join(" ", vals);
+            }
+            if (sRet.Length == 0)// not even one character fits: one character a line
+            {
+                sRet = strSource.Substring(0, 1);
             }
 
             arrResult.Add(sRet);

@@ -9,7 +9,7 @@ namespace ComLibTests
         public void GenBarcodeMakesEan13AndInterleaved2of5()
         {
             Assert.Equal("4006381333931", BarcodUtil.GenBarcode("400", "63813", "3393", "", TYPE.EAN13));
-            Assert.Equal("4006381333931" + "1" + "00042",
+            Assert.Equal("4006381333931" + "4" + "00042",
                 BarcodUtil.GenBarcode("400", "63813", "3393", "42", TYPE.Interleaved2of5));
         }
     }

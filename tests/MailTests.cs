@@ -25,7 +25,7 @@ namespace ComLibTests
                 sys.SMTP_PORT = smtp.Port.ToString();
                 MailUtil.SetSystemEx(sys);
                 Assert.Same(sys, MailUtil.GetSystemEx());
-                Assert.True(MailUtil.Send("", "lan@example.vn,minh@example.vn", "Chào bạn", "<p>Xin chào</p>"));
+                Assert.True(MailUtil.Send("", "lan@example.vn,minh@example.vn,", "Chào bạn", "<p>Xin chào</p>"));
                 Assert.True(MailUtil.Send("shop@example.vn", "lan@example.vn", "Hóa đơn", "<p>Đính kèm</p>", invoice));
                 Assert.True(MailUtil.Send("shop@example.vn", "lan@example.vn", "Bản sao", "<p>cc</p>", "cc@example.vn", "bcc@example.vn"));
                 Assert.True(MailUtil.Send("shop@example.vn", "lan@example.vn", "Tất cả", "<img src=\"{0}\" />", "cc@example.vn", "bcc@example.vn", invoice, new[] { logo }));
@@ -45,6 +45,10 @@ namespace ComLibTests
                 Assert.Contains("content-ID: <img_0>", smtp.Messages[3].Data);
                 Assert.Contains("filename=hoa-don.txt", smtp.Messages[3].Data);
             }
+            foreach (string sent in new[] { invoice, logo })
+            {
+                using (new FileStream(sent, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+            }
             Directory.Delete(dir, true);
         }
 
@@ -60,7 +64,7 @@ namespace ComLibTests
             Assert.Equal("Order 42", en.SUBJECT);
             Assert.Equal("Thanks Lan", en.BODY);
             Assert.Equal("Chào {NAME}", MailUtil.GetEmailContentFromXml(file, "", null, null).TITLE);
-            Assert.Null(MailUtil.GetEmailContentFromXml(file, "fr", new[] { "{NAME}" }, new[] { "Lan" }));
+            Assert.Equal("Chào Lan", MailUtil.GetEmailContentFromXml(file, "fr", new[] { "{NAME}" }, new[] { "Lan" }).TITLE);
             Assert.Null(MailUtil.GetEmailContentFromXml("", "vi", null, null));
             System.IO.File.Delete(file);
 

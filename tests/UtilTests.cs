@@ -82,6 +82,13 @@ namespace ComLibTests
             Assert.Equal(30, DateTimeConvert.GetMinute("20261210143005"));
             Assert.Equal(5, DateTimeConvert.GetSesscond("20261210143005"));
             Assert.Equal(0, DateTimeConvert.GetHour("20261210"));
+
+            Assert.Equal("202612", DateTimeConvert.GetDate("202612", "MMdd"));
+            Assert.Equal("202612", DateTimeConvert.GetDate("202612", "dd/MM"));
+            Assert.Equal("00:00:00", DateTimeConvert.GetDate("10/12/2026", "HH:mm:ss"));
+            Assert.Equal("10/12/2026 00:00:00", DateTimeConvert.GetDate("20261210", "dd/MM/yyyy HH:mm:ss"));
+            Assert.Equal(0, DateTimeConvert.GetDay("2026/1/2"));
+            Assert.Equal(new DateTime(2026, 12, 10, 14, 30, 0), DateTimeConvert.GetDateEx("10/12/2026 14:30"));
         }
 
         [Fact]
@@ -124,6 +131,7 @@ namespace ComLibTests
                 Assert.True(lines.Length > 1);
                 Assert.Equal(text, string.Concat(lines));
                 Assert.All(lines, line => Assert.True(graphics.MeasureString(line, font).Width < 80));
+                Assert.Equal(new[] { "C", "ộ", "n", "g" }, StringUtil.Trunking("Cộng", 1, font));
             }
         }
 
@@ -131,7 +139,8 @@ namespace ComLibTests
         public void CheckDigitNeedsTwelveDigits()
         {
             Assert.Equal(1, BarcodUtil.CalcCheckDigit("400638133393"));
-            Assert.Equal(1, BarcodUtil.CalcCheckDigit("4006381333939"));
+            Assert.Equal(4, BarcodUtil.CalcCheckDigit("4006381333931"));
+            Assert.Equal(4, BarcodUtil.CalcCheckDigit("40063813339319"));
             Assert.Equal(0, BarcodUtil.CalcCheckDigit("12345"));
             Assert.Equal("", BarcodUtil.GenBarcode("400", "63813", "3393", "", TYPE.EAN8));
         }

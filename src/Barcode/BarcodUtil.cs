@@ -12,13 +12,13 @@ namespace QUABETO.ComLib.Barcode
                 return 0 ;
             }
 
-            if(barcodeVal.Length > 12)
-                barcodeVal = barcodeVal.Substring(0 , 12);
+            if(barcodeVal.Length > 13)
+                barcodeVal = barcodeVal.Substring(0 , 13);
 
             int iTemp = 0;
             int iTemp1 = 0;
 
-            for(int i=barcodeVal.Length - 1; i>0; i-=2)
+            for(int i=barcodeVal.Length - 1; i>-1; i-=2)
             {
                 iTemp += int.Parse( barcodeVal[i].ToString()) ;
             }

@@ -97,9 +97,9 @@ namespace QUABETO.ComLib.DateTime
                         + strDateSegment[0].PadLeft(2, '0')
                         + (strDateArray.Length > 1 ? FormatTime(strDateArray[1], "") : "000000");
                 case "HH:mm:ss":
-                    return FormatTime(strDateArray[1], ":");
+                    return strDateArray.Length > 1 ? FormatTime(strDateArray[1], ":") : "00:00:00";
                 case "HHmmss":
-                    return FormatTime(strDateArray[1], "");
+                    return strDateArray.Length > 1 ? FormatTime(strDateArray[1], "") : "000000";
                 case "MM/yyyy":
                     return strDateSegment[1].PadLeft(2, '0') + "/" + strDateSegment[2].PadLeft(4, '0');
                 case "MMdd":
@@ -138,7 +138,7 @@ namespace QUABETO.ComLib.DateTime
                         return strDate.Substring(6, 2) + "/"
                             + strDate.Substring(4, 2) + "/"
                             + strDate.Substring(0, 4) + " "
-                            + (strDate.Length > 8 ? FormatTime(strDate.Substring(8), ":") : "000000");
+                            + (strDate.Length > 8 ? FormatTime(strDate.Substring(8), ":") : "00:00:00");
                     }
                     break;
                 case "HHmmss":
@@ -154,9 +154,17 @@ namespace QUABETO.ComLib.DateTime
                     }
                     break;
                 case "MMdd":
-                    return strDate.Substring(4, 2) + strDate.Substring(6, 2);
+                    if (strDate.Length > 7)
+                    {
+                        return strDate.Substring(4, 2) + strDate.Substring(6, 2);
+                    }
+                    break;
                 case "dd/MM":
-                    return strDate.Substring(6, 2) + "/" + strDate.Substring(4, 2);
+                    if (strDate.Length > 7)
+                    {
+                        return strDate.Substring(6, 2) + "/" + strDate.Substring(4, 2);
+                    }
+                    break;
                 case "yyMM":
                     if (strDate.Length > 5)
                     {
@@ -334,9 +342,9 @@ namespace QUABETO.ComLib.DateTime
             if (string.IsNullOrEmpty(strDate)) return 0;
             strDate = strDate.Trim();
 
+            strDate = CleanSpare(strDate);
             if (strDate.Length < 6) return 0;
 
-            strDate = CleanSpare(strDate);
             return NumberUtil.TryParseInt(strDate.Substring(4, 2), 0);
         }
 
@@ -350,9 +358,9 @@ namespace QUABETO.ComLib.DateTime
             if (string.IsNullOrEmpty(strDate)) return 0;
             strDate = strDate.Trim();
 
+            strDate = CleanSpare(strDate);
             if (strDate.Length < 8) return 0;
 
-            strDate = CleanSpare(strDate);
             return NumberUtil.TryParseInt(strDate.Substring(6, 2), 0);
         }
 
@@ -380,9 +388,9 @@ namespace QUABETO.ComLib.DateTime
         {
             if (string.IsNullOrEmpty(strDate)) return 0;
             strDate = strDate.Trim();
+            strDate = CleanSpare(strDate);
             if (strDate.Length < 14) return 0;
 
-            strDate = CleanSpare(strDate);
             return NumberUtil.TryParseInt(strDate.Substring(12, 2), 0);
         }
     }

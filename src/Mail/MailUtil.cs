@@ -38,6 +38,7 @@ namespace QUABETO.ComLib.Mail
         #region send
         public static bool Send(string strFrom, string strTo, string strSubject, string strBody, string[] imgs = null)
         {
+            MailMessage msgMail = null;
             try
             {
                 strTo = (strTo ?? "").Replace(",", ";");
@@ -55,10 +56,10 @@ namespace QUABETO.ComLib.Mail
                     return false;
                 MailAddress from = new MailAddress(strFrom);
 
-                string[] toList = strTo.Split(";".ToCharArray());
+                string[] toList = strTo.TrimEnd(';').Split(";".ToCharArray());
                 int numTos = toList.Length;
                 MailAddress to = new MailAddress(toList[0]);
-                MailMessage msgMail = new MailMessage(from, to);
+                msgMail = new MailMessage(from, to);
 
                 for (int i = 1; i < numTos; i++)
                 {
@@ -114,10 +115,15 @@ namespace QUABETO.ComLib.Mail
                 Log.Write("Send", ex);
                 return false;
             }
+            finally
+            {
+                Release(msgMail);
+            }
         }
 
         public static bool Send(string strFrom, string strTo, string strSubject, string strBody, string fileAttachment, string[] imgs = null)
         {
+            MailMessage msgMail = null;
             try
             {
                 strTo = (strTo ?? "").Replace(",", ";");
@@ -135,10 +141,10 @@ namespace QUABETO.ComLib.Mail
                     return false;
                 MailAddress from = new MailAddress(strFrom);
 
-                string[] toList = strTo.Split(";".ToCharArray());
+                string[] toList = strTo.TrimEnd(';').Split(";".ToCharArray());
                 int numTos = toList.Length;
                 MailAddress to = new MailAddress(toList[0]);
-                MailMessage msgMail = new MailMessage(from, to);
+                msgMail = new MailMessage(from, to);
 
                 for (int i = 1; i < numTos; i++)
                 {
@@ -200,6 +206,10 @@ namespace QUABETO.ComLib.Mail
                 Log.Write("Send", ex);
                 return false;
             }
+            finally
+            {
+                Release(msgMail);
+            }
         }
 
         /// <summary>
@@ -207,6 +217,7 @@ namespace QUABETO.ComLib.Mail
         /// </summary>
         public static bool Send(string strFrom, string strTo, string strSubject, string strBody, string strCC, string strBCC, string[] imgs = null)
         {
+            MailMessage msgMail = null;
             try
             {
                 strTo = (strTo ?? "").Replace(",", ";");
@@ -228,7 +239,7 @@ namespace QUABETO.ComLib.Mail
                 MailAddress from = new MailAddress(strFrom);
                 string[] toList = strTo.TrimEnd(';').Split(';');
                 MailAddress to = new MailAddress(toList[0]);
-                MailMessage msgMail = new MailMessage(from, to);
+                msgMail = new MailMessage(from, to);
 
                 for (int i = 1; i < toList.Length; i++)
                 {
@@ -302,12 +313,17 @@ namespace QUABETO.ComLib.Mail
                 Log.Write("Send", ex);
                 return false;
             }
+            finally
+            {
+                Release(msgMail);
+            }
         }
         #endregion
 
 
         public static bool Send(string strFrom, string strTo, string strSubject, string strBody, string strCC, string strBCC, string fileAttachment, string[] imgs)
         {
+            MailMessage msgMail = null;
             try
             {
                 strTo = (strTo ?? "").Replace(",", ";");
@@ -329,7 +345,7 @@ namespace QUABETO.ComLib.Mail
                 MailAddress from = new MailAddress(strFrom);
                 string[] toList = strTo.TrimEnd(';').Split(';');
                 MailAddress to = new MailAddress(toList[0]);
-                MailMessage msgMail = new MailMessage(from, to);
+                msgMail = new MailMessage(from, to);
 
                 for (int i = 1; i < toList.Length; i++)
                 {
@@ -411,6 +427,24 @@ namespace QUABETO.ComLib.Mail
                 Log.Write("Send", ex);
                 return false;
             }
+            finally
+            {
+                Release(msgMail);
+            }
+        }
+
+        /// <summary>
+        /// closes the files that the attachments and embedded images opened
+        /// (on Mono, MailMessage.Dispose leaves them open)
+        /// </summary>
+        private static void Release(MailMessage msgMail)
+        {
+            if (msgMail == null)
+                return;
+            msgMail.Attachments.Dispose();
+            foreach (AlternateView view in msgMail.AlternateViews)
+                view.Dispose();
+            msgMail.Dispose();
         }
 
         public static EMAIL_TEMPLATE GetEmailContentFromXml(string strPathNFileName, string strLanguage, string[] keysReplace, string[] valsReplace)
@@ -434,6 +468,8 @@ namespace QUABETO.ComLib.Mail
                             break;
                         intIndex++;
                     }
+                    if (intIndex >= lstData.Count)
+                        intIndex = 0;
                     if (keysReplace != null && keysReplace.Length > 0)
                     {
                         lstData[intIndex].TITLE = lstData[intIndex].TITLE ?? "";
