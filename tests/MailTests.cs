@@ -19,7 +19,7 @@ namespace ComLibTests
             string logo = Path.Combine(dir, "logo.png");
             System.IO.File.WriteAllText(invoice, "Tổng: 100.000");
             System.IO.File.WriteAllBytes(logo, Convert.FromBase64String(FileUtil.DefaultImg));
-            SystemEx sys = new SystemEx { MAIL_SERVER = "localhost", SMTP_PORT = "", SMTP_AUTHENTICATION = "1", SMTP_ACCOUNT = "shop", SMTP_ACCOUNTPASS = "secret", SMTP_SECURITY = "none", FROM_EMAIL = "shop@example.vn", FROM_NAME = "Shop" };
+            SystemEx sys = new SystemEx { MAIL_SERVER = "localhost", SMTP_PORT = "", SMTP_AUTHENTICATION = "1", SMTP_ACCOUNT = "shop", SMTP_ACCOUNTPASS = "secret", FROM_EMAIL = "shop@example.vn", FROM_NAME = "Shop" };
             using (SmtpReceiver smtp = new SmtpReceiver())
             {
                 sys.SMTP_PORT = smtp.Port.ToString();

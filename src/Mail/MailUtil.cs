@@ -49,7 +49,7 @@ namespace QUABETO.ComLib.Mail
                 string strSMTPPass = sys.SMTP_ACCOUNTPASS;
                 bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1";
                 int intPort = NumberUtil.TryParseInt("0" + sys.SMTP_PORT, 0);
-                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl";
+                bool enableSSL = (sys.SMTP_SECURITY + "").ToLower() == "ssl";
                 if (string.IsNullOrEmpty(strFrom))
                     strFrom = sys.FROM_NAME + "<" + (!string.IsNullOrEmpty(strFromMail) ? strFromMail : strSMTPAcc) + ">";
                 if (string.IsNullOrEmpty(strFrom) || string.IsNullOrEmpty(strTo))
@@ -134,7 +134,7 @@ namespace QUABETO.ComLib.Mail
                 string strSMTPPass = sys.SMTP_ACCOUNTPASS;
                 bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1";
                 int intPort = NumberUtil.TryParseInt("0" + sys.SMTP_PORT, 0);
-                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl";
+                bool enableSSL = (sys.SMTP_SECURITY + "").ToLower() == "ssl";
                 if (string.IsNullOrEmpty(strFrom))
                     strFrom = sys.FROM_NAME + "<" + (!string.IsNullOrEmpty(strFromMail) ? strFromMail : strSMTPAcc) + ">";
                 if (string.IsNullOrEmpty(strFrom) || string.IsNullOrEmpty(strTo))
@@ -231,7 +231,7 @@ namespace QUABETO.ComLib.Mail
                 bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1";
                 int intPort = NumberUtil.TryParseInt("0" + sys.SMTP_PORT, 0);
                 string strFromName = sys.FROM_NAME;
-                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl";
+                bool enableSSL = (sys.SMTP_SECURITY + "").ToLower() == "ssl";
                 if (string.IsNullOrEmpty(strFrom))
                     strFrom = strFromName + "<" + (!string.IsNullOrEmpty(strFromMail) ? strFromMail : strSMTPAcc) + ">";
                 if (string.IsNullOrEmpty(strFrom) || string.IsNullOrEmpty(strTo))
@@ -337,7 +337,7 @@ namespace QUABETO.ComLib.Mail
                 bool blnSMTPRequireLogin = sys.SMTP_AUTHENTICATION == "1";
                 int intPort = NumberUtil.TryParseInt("0" + sys.SMTP_PORT, 0);
                 string strFromName = sys.FROM_NAME;
-                bool enableSSL = sys.SMTP_SECURITY.ToLower() == "ssl";
+                bool enableSSL = (sys.SMTP_SECURITY + "").ToLower() == "ssl";
                 if (string.IsNullOrEmpty(strFrom))
                     strFrom = strFromName + "<" + (!string.IsNullOrEmpty(strFromMail) ? strFromMail : strSMTPAcc) + ">";
                 if (string.IsNullOrEmpty(strFrom) || string.IsNullOrEmpty(strTo))
