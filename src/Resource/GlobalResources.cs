@@ -6,6 +6,21 @@ namespace QUABETO.ComLib.Resource
 {
     public class GlobalResources
     {
+        /// <summary>
+        /// reads one string and releases the opened resource file
+        /// </summary>
+        private static string GetString(ResourceManager rm, string key)
+        {
+            try
+            {
+                return rm.GetString(key);
+            }
+            finally
+            {
+                rm.ReleaseAllResources();
+            }
+        }
+
         public GlobalResources()
         {
         }
@@ -26,55 +41,23 @@ namespace QUABETO.ComLib.Resource
 
         public static string GetGlobalResource(string lang, string key)
         {
-            ResourceManager rm = LoadResource("Global", lang);
-            try
-            {
-                return rm.GetString(key);
-            }
-            finally
-            {
-                rm.ReleaseAllResources();
-            }
+            return GetString(LoadResource("Global", lang), key);
         }
 
 
         public static string GetGlobalResource(string lang, string key, string resourceFolder)
         {
-            ResourceManager rm = LoadResource("Global", lang, resourceFolder);
-            try
-            {
-                return rm.GetString(key);
-            }
-            finally
-            {
-                rm.ReleaseAllResources();
-            }
+            return GetString(LoadResource("Global", lang, resourceFolder), key);
         }
 
         public static string GetResource(string baseName, string lang, string key)
         {
-            ResourceManager rm = LoadResource(baseName, lang);
-            try
-            {
-                return rm.GetString(key);
-            }
-            finally
-            {
-                rm.ReleaseAllResources();
-            }
+            return GetString(LoadResource(baseName, lang), key);
         }
 
         public static string GetResource(string baseName, string lang, string key, string resourceFolder)
         {
-            ResourceManager rm = LoadResource(baseName, lang, resourceFolder);
-            try
-            {
-                return rm.GetString(key);
-            }
-            finally
-            {
-                rm.ReleaseAllResources();
-            }
+            return GetString(LoadResource(baseName, lang, resourceFolder), key);
         }
     }
 }
